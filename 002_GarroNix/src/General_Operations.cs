@@ -48,14 +48,14 @@ namespace GarroNix
 
         public struct Data
         {
-            public int id;
-            public UInt16 index;
-            public Byte[] value;
-            public UInt32 byteOffset;
-            public UInt32 bitOffset;
+            public int Id;
+            public UInt16 Index;
+            public Byte[] Value;
+            public UInt32 ByteOffset;
+            public UInt32 BitOffset;
 
-            public XML.ValueEnum valueType;
-            public XML.ValueEnum superValueType;
+            public XML.ValueEnum ValueType;
+            public XML.ValueEnum SuperValueType;
         }
     }
 
@@ -86,6 +86,38 @@ namespace GarroNix
             percent,
             
             NaN,
+        }
+
+        [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.6.81.0")]
+        [System.SerializableAttribute()]
+        [System.Xml.Serialization.XmlTypeAttribute(Namespace = "XSD_Source")]
+        public enum ValueEnum {
+
+            Not_Used,
+
+            Bool,
+
+            Int8,
+
+            UInt8,
+
+            Int16,
+
+            UInt16,
+
+            Int32,
+
+            UInt32,
+
+            Int64,
+
+            UInt64,
+
+            Double,
+
+            String,
+
+            ByteArray,
         }
     }
 }

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.IO;
+using System.Xml.Serialization;
 using com.peldeno.util.logging;
 using com.peldeno.util.logging.config;
 
@@ -26,7 +28,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="gauge">Gauge object</param>
         /// <returns>Gauge type string</returns>
-        public static string getGaugeType(this GarroNix.XML.Gauge gauge)
+        public static string GetGaugeType(this GarroNix.XML.Gauge gauge)
         {
             string result = String.Empty;
 
@@ -63,7 +65,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="gaugeVariant">Provided gauge variant</param>
         /// <returns>The sensor type</returns>
-        public static GaugeType getGaugeType(this GaugeVariant gaugeVariant)
+        public static GaugeType GetGaugeType(this GaugeVariant gaugeVariant)
         {
             GaugeType result = GaugeType.Unknown;
 
@@ -148,7 +150,7 @@ namespace GarroNix.Helper
 
             if(result == GaugeType.Unknown)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GivenSensorVariantDoesNotExist")+gaugeVariant.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GivenSensorVariantDoesNotExist")+gaugeVariant.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.Error);
             }
 
             return result;
@@ -160,7 +162,7 @@ namespace GarroNix.Helper
         /// <param name="gauge">Gauge oject</param>
         /// <param name="Id">The indentifier</param>
         /// <returns>The gui element that fits to the given indentifier</returns>
-        public static GarroNix.XML.GuiElement getGuiElementFromId(this GarroNix.XML.Gauge gauge, int Id)
+        public static GarroNix.XML.GuiElement GetGuiElementFromId(this GarroNix.XML.Gauge gauge, int Id)
         {
             GarroNix.XML.GuiElement result = null;
             bool found = false;
@@ -200,7 +202,7 @@ namespace GarroNix.Helper
             }
             if (result == null)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GivenIdDoesNotExist") +Id.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GivenIdDoesNotExist") +Id.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.Error);
 
             }
             return result;
@@ -306,7 +308,7 @@ namespace GarroNix.Helper
             }
             if (result == null)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GivenIndexDoesNotExist")+Index.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GivenIndexDoesNotExist")+Index.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.Error);
             }
             return result;
         }
@@ -370,7 +372,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="target">The target gauge</param>
         /// <returns>The list of all ids</returns>
-        public static List<int> getAllGaugeIds(this GarroNix.XML.Gauge target)
+        public static List<int> GetAllGaugeIds(this GarroNix.XML.Gauge target)
         {
             List<int> IdList = new List<int>();
 
@@ -448,7 +450,7 @@ namespace GarroNix.Helper
             }
             if (IdList.Count == 0)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_SensorHasNoIds"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_SensorHasNoIds"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 IdList = null;
             }
             return IdList;
@@ -460,48 +462,48 @@ namespace GarroNix.Helper
         /// <param name="target">The target gauge</param>
         /// <param name="IdList">The target id</param>
         /// <returns>The param value</returns>
-        public static List<Data> extractGaugeInfo(this GarroNix.XML.Gauge target, List<int> IdList)
+        public static List<Data> ExtractGaugeInfo(this GarroNix.XML.Gauge target, List<int> IdList)
         {
             GarroNix.XML.GuiElement guiElement;
             List<Data> dataList = new List<Data>();
             foreach (int id in IdList)
             {
                 Data data = default(Data);
-                data.superValueType = GarroNix.XML.ValueEnum.Not_Used;
-                guiElement = target.getGuiElementFromId(id);
+                data.SuperValueType = GarroNix.XML.ValueEnum.Not_Used;
+                guiElement = target.GetGuiElementFromId(id);
                 if (guiElement.SingleItem != null)
                 {
-                    data.id = guiElement.SingleItem.ItemId;
-                    data.index = guiElement.SingleItem.ItemIndex;
-                    data.value = guiElement.SingleItem.getSingleItemValue();
-                    data.valueType = guiElement.SingleItem.ItemValue.Type;
+                    data.Id = guiElement.SingleItem.ItemId;
+                    data.Index = guiElement.SingleItem.ItemIndex;
+                    data.Value = guiElement.SingleItem.getSingleItemValue();
+                    data.ValueType = guiElement.SingleItem.ItemValue.Type;
 
                     if (guiElement.SingleItem.ItemSuperValue != null)
                     {
-                        data.bitOffset = guiElement.SingleItem.ItemSuperValue.BitOffset;
-                        data.byteOffset = guiElement.SingleItem.ItemSuperValue.ByteOffset;
-                        data.superValueType = guiElement.SingleItem.ItemSuperValue.Value.Type;
+                        data.BitOffset = guiElement.SingleItem.ItemSuperValue.BitOffset;
+                        data.ByteOffset = guiElement.SingleItem.ItemSuperValue.ByteOffset;
+                        data.SuperValueType = guiElement.SingleItem.ItemSuperValue.Value.Type;
                     }
                 }
                 else if (guiElement.ComboList != null)
                 {
-                    data.id = guiElement.ComboList.ComboId;
-                    data.index = guiElement.ComboList.ComboIndex;
-                    data.value = guiElement.ComboList.getComboListValue();
-                    data.valueType = guiElement.ComboList.AvailableValues[0].Value.Type;
+                    data.Id = guiElement.ComboList.ComboId;
+                    data.Index = guiElement.ComboList.ComboIndex;
+                    data.Value = guiElement.ComboList.getComboListValue();
+                    data.ValueType = guiElement.ComboList.AvailableValues[0].Value.Type;
 
                     if (guiElement.ComboList.ComboSuperValue != null)
                     {
-                        data.bitOffset = guiElement.ComboList.ComboSuperValue.BitOffset;
-                        data.byteOffset = guiElement.ComboList.ComboSuperValue.ByteOffset;
-                        data.superValueType = guiElement.ComboList.ComboSuperValue.Value.Type;
+                        data.BitOffset = guiElement.ComboList.ComboSuperValue.BitOffset;
+                        data.ByteOffset = guiElement.ComboList.ComboSuperValue.ByteOffset;
+                        data.SuperValueType = guiElement.ComboList.ComboSuperValue.Value.Type;
                     }
                 }
                 dataList.Add(data);
             }
             if (dataList.Count == 0)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_IdsDoNotCorrespond"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_IdsDoNotCorrespond"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 dataList = null;
             }
             return dataList;
@@ -513,30 +515,30 @@ namespace GarroNix.Helper
         /// <param name="target">The target gauge</param>
         /// <param name="dataList">The list of params to change</param>
         /// <returns>Status</returns>
-        public static Status setGaugeInfo(this GarroNix.XML.Gauge target, List<Data> dataList)
+        public static Status SetGaugeInfo(this GarroNix.XML.Gauge target, List<Data> dataList)
         {
             Status result = Status.SUCCESS;
             Status help = Status.SUCCESS;
             foreach (Data param in dataList)
             {
                 GarroNix.XML.GuiElement guiElement = new GarroNix.XML.GuiElement();
-                guiElement = target.getGuiElementFromId(param.id);
+                guiElement = target.GetGuiElementFromId(param.Id);
                 if (guiElement.SingleItem != null)
                 {
-                    help = guiElement.setSingleItemValue(param.value);
+                    help = guiElement.setSingleItemValue(param.Value);
 
                 }
                 else if (guiElement.ComboList != null)
                 {
-                    help = guiElement.setComboListValue(param.value);
+                    help = guiElement.setComboListValue(param.Value);
                 }
                 else
                 {
-                    help = guiElement.setPicturePathValue(param.value);
+                    help = guiElement.setPicturePathValue(param.Value);
                 }
                 if (help == Status.FAILED)
                 {
-                    Log.Write(Localization.TranslateXml.GetValue("XML_SetSensorInfoFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                    Log.Write(Localization.TranslateXml.GetValue("XML_SetSensorInfoFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                     result = Status.FAILED;
                     break;
                 }
@@ -549,7 +551,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="item">The GUI element</param>
         /// <returns>The index</returns>
-        public static int getIndex(this GarroNix.XML.GuiElement item)
+        public static int GetIndex(this GarroNix.XML.GuiElement item)
         {
             int result = 0;
 
@@ -568,7 +570,7 @@ namespace GarroNix.Helper
 
             if (result == 0)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GuiElementHasNoIndex"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GuiElementHasNoIndex"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
             }
             return result;
         }
@@ -578,7 +580,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="item">The GUI element</param>
         /// <returns>The type</returns>
-        public static GarroNix.XML.ValueEnum getValueType(this GarroNix.XML.GuiElement item)
+        public static GarroNix.XML.ValueEnum GetValueType(this GarroNix.XML.GuiElement item)
         {
             GarroNix.XML.ValueEnum result = GarroNix.XML.ValueEnum.Not_Used;
             try
@@ -598,7 +600,7 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = GarroNix.XML.ValueEnum.Not_Used;
             }
             return result;
@@ -609,7 +611,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="item">The GUI element</param>
         /// <returns>The name</returns>
-        public static string getName(this GarroNix.XML.GuiElement item)
+        public static string GetName(this GarroNix.XML.GuiElement item)
         {
             string result = Localization.TranslateXml.GetValue("XML_NameNotFound");
             try
@@ -697,7 +699,7 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GetElementNameFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GetElementNameFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = Localization.TranslateXml.GetValue("XML_NameNotFound");
             }
             return result;
@@ -885,14 +887,14 @@ namespace GarroNix.Helper
                         break;
 
                     default:
-                        Log.Write(Localization.TranslateXml.GetValue("XML_GivenSensorVariantDoesNotExist") + productNumber, LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                        Log.Write(Localization.TranslateXml.GetValue("XML_GivenSensorVariantDoesNotExist") + productNumber, LogConfig.CAT_CTRL, Log.LogLevel.Error);
                         result = GaugeVariant.Not_Used;
                         break;
                 }
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GetSensorVariantFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GetSensorVariantFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = GaugeVariant.Not_Used;
             }
             return result;
@@ -968,7 +970,7 @@ namespace GarroNix.Helper
                         break;
 
                     default:
-                        Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                        Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                         result = null;
                         break;
                 }
@@ -979,7 +981,7 @@ namespace GarroNix.Helper
             }
             catch (Exception)
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GetItemValueFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GetItemValueFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = null;
             }
             return result;
@@ -1060,7 +1062,7 @@ namespace GarroNix.Helper
                                 break;
 
                             default:
-                                Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                                Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                                 result = null;
                                 break;
                         }
@@ -1069,7 +1071,7 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_GetItemValueFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GetItemValueFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = null;
             }
             if (result != null)
@@ -1141,14 +1143,14 @@ namespace GarroNix.Helper
                         break;
 
                     default:
-                        Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist") + item.SingleItem.ItemValue.Type, LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                        Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist") + item.SingleItem.ItemValue.Type, LogConfig.CAT_CTRL, Log.LogLevel.Error);
                         result = Status.FAILED;
                         break;
                 }
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = Status.FAILED;
             }
             return result;
@@ -1171,7 +1173,7 @@ namespace GarroNix.Helper
                     switch (comboList_AvailableValues.Value.Type)
                     {
                         case GarroNix.XML.ValueEnum.Double:
-                            if (comboList_AvailableValues.Value.DoubleValue.Equals(BitConverter.ToDouble(value, 0)))
+                            if (comboList_AvailableValues.Value.DoubleValue.Equals(BitConverter.ToDouble(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1179,7 +1181,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt8:
-                            if (comboList_AvailableValues.Value.UInt8Value.Equals(value[0]))
+                            if (comboList_AvailableValues.Value.UInt8Value.Equals(value[0].ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1187,7 +1189,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.Int8:
-                            if (comboList_AvailableValues.Value.Int8Value.Equals((sbyte)value[0]))
+                            if (comboList_AvailableValues.Value.Int8Value.Equals(((sbyte)value[0]).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1195,7 +1197,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.Int16:
-                            if (comboList_AvailableValues.Value.Int16Value.Equals(BitConverter.ToInt16(value, 0)))
+                            if (comboList_AvailableValues.Value.Int16Value.Equals(BitConverter.ToInt16(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1203,7 +1205,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt16:
-                            if (comboList_AvailableValues.Value.UInt16Value.Equals(BitConverter.ToUInt16(value, 0)))
+                            if (comboList_AvailableValues.Value.UInt16Value.Equals(BitConverter.ToUInt16(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1211,7 +1213,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.Int32:
-                            if (comboList_AvailableValues.Value.Int32Value.Equals(BitConverter.ToInt32(value, 0)))
+                            if (comboList_AvailableValues.Value.Int32Value.Equals(BitConverter.ToInt32(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1219,7 +1221,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt32:
-                            if (comboList_AvailableValues.Value.UInt32Value.Equals(BitConverter.ToUInt32(value, 0)))
+                            if (comboList_AvailableValues.Value.UInt32Value.Equals(BitConverter.ToUInt32(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1227,7 +1229,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.Int64:
-                            if (comboList_AvailableValues.Value.Int64Value.Equals(BitConverter.ToInt64(value, 0)))
+                            if (comboList_AvailableValues.Value.Int64Value.Equals(BitConverter.ToInt64(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1235,7 +1237,7 @@ namespace GarroNix.Helper
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt64:
-                            if (comboList_AvailableValues.Value.UInt64Value.Equals(BitConverter.ToUInt64(value, 0)))
+                            if (comboList_AvailableValues.Value.UInt64Value.Equals(BitConverter.ToUInt64(value, 0).ToString()))
                             {
                                 item.ComboList.SelectedValue = comboList_AvailableValues.Key;
                                 answer = true;
@@ -1267,7 +1269,7 @@ namespace GarroNix.Helper
                             break;
 
                         default:
-                            Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist") + comboList_AvailableValues.Value.Type, LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                            Log.Write(Localization.TranslateXml.GetValue("XML_ItemValueTypeDoesNotExist") + comboList_AvailableValues.Value.Type, LogConfig.CAT_CTRL, Log.LogLevel.Error);
                             result = Status.FAILED;
                             break;
                     }                   
@@ -1275,13 +1277,13 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = Status.FAILED;
             }
             if (!answer)
             {
                 result = Status.FAILED;
-                Log.Write(Localization.TranslateXml.GetValue("XML_ComboValueInvalid") + BitConverter.ToString(value) + ". ID: " + item.ComboList.ComboId, LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ComboValueInvalid") + BitConverter.ToString(value) + ". ID: " + item.ComboList.ComboId, LogConfig.CAT_CTRL, Log.LogLevel.Error);
             }
             return result;
         }
@@ -1301,7 +1303,7 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ValueSettingConversionFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 result = Status.FAILED;
             }
             return result;
@@ -1319,7 +1321,7 @@ namespace GarroNix.Helper
         {
             Status error = Status.SUCCESS;
             string TemporaryString = null;
-            GarroNix.XML.GuiElement guiElement = gauge.getGuiElementFromId(Uid);
+            GarroNix.XML.GuiElement guiElement = gauge.GetGuiElementFromId(Uid);
             if (guiElement == null)
             {
                 /* error already shews in the getGuiElementFromId function */
@@ -1329,7 +1331,7 @@ namespace GarroNix.Helper
             {
                 if (guiElement.SingleItem != null)
                 {
-                    switch (guiElement.getValueType())
+                    switch (guiElement.GetValueType())
                     {
                         case GarroNix.XML.ValueEnum.Bool:
                             TemporaryString = guiElement.SingleItem.ItemValue.BoolValue.ToString();
@@ -1399,7 +1401,7 @@ namespace GarroNix.Helper
             }
             catch
             {
-                Log.Write(Localization.TranslateXml.GetValue("XML_ChangedValueCheckFailed"), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(Localization.TranslateXml.GetValue("XML_ChangedValueCheckFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 error = Status.FAILED;
             }
             return error;
@@ -1416,7 +1418,7 @@ namespace GarroNix.Helper
         {
             Status error = Status.SUCCESS;
             answer = false;
-            GarroNix.XML.GuiElement guiElement = gauge.getGuiElementFromId(Uid);
+            GarroNix.XML.GuiElement guiElement = gauge.GetGuiElementFromId(Uid);
             if (guiElement == null)
             {
                 /* error already shews in the getGuiElementFromId function */
@@ -1445,7 +1447,7 @@ namespace GarroNix.Helper
             }
             catch (Exception e)
             {
-                Log.Write(e.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.ERROR);
+                Log.Write(e.ToString(), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                 error = Status.FAILED;
             }
             return error;
@@ -1466,7 +1468,7 @@ namespace GarroNix.Helper
             GarroNix.XML.ValueEnum valueType;
             bool testValueHelp = false;
             bool convertable = false;
-            guiElement = gauge.getGuiElementFromId(Uid);
+            guiElement = gauge.GetGuiElementFromId(Uid);
             bool outputbool = false;
             byte outputByte = 0;
             sbyte outputSByte = 0;
@@ -1481,7 +1483,7 @@ namespace GarroNix.Helper
             convertable = double.TryParse(value, out doubleSlider);
             if ((guiElement != null) && convertable)
             {
-                valueType = guiElement.getValueType();
+                valueType = guiElement.GetValueType();
                 switch (valueType)
                 {
                     case GarroNix.XML.ValueEnum.Bool:
@@ -1555,7 +1557,7 @@ namespace GarroNix.Helper
             else
             {
                 result = Status.FAILED;
-                Log.Write(Localization.TranslateXml.GetValue("XML_GuiTextBoxValueInvalid") + value + ". Textbox ID: " + Uid, LogConfig.CAT_CTRL, Log.LogLevel.WARNING);
+                Log.Write(Localization.TranslateXml.GetValue("XML_GuiTextBoxValueInvalid") + value + ". Textbox ID: " + Uid, LogConfig.CAT_CTRL, Log.LogLevel.Warning);
             }
             return result;
         }
@@ -1565,7 +1567,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="val">The value</param>
         /// <returns>The length</returns>
-        public static uint GetDataLengthFromVal(GarroNix.XML.Value val)
+        public static uint GetDataLengthFromVal(this GarroNix.XML.Value val)
         {
             uint result = 0;
 
@@ -1602,6 +1604,36 @@ namespace GarroNix.Helper
                     break;
             }
             return result;
+        }
+
+        /// <summary>
+        /// Serializer used to copy gauges
+        /// </summary>
+        private static readonly XmlSerializer gaugeSerializer = new XmlSerializer(typeof(GarroNix.XML.Gauge));
+
+        /// <summary>
+        /// Returns a deep copy of a gauge, so that changing one does not change the other
+        /// </summary>
+        /// <param name="gauge">The gauge to copy</param>
+        /// <returns>The copy</returns>
+        public static GarroNix.XML.Gauge Copy(this GarroNix.XML.Gauge gauge)
+        {
+            using (MemoryStream stream = new MemoryStream())
+            {
+                gaugeSerializer.Serialize(stream, gauge);
+                stream.Position = 0;
+                return (GarroNix.XML.Gauge)gaugeSerializer.Deserialize(stream);
+            }
+        }
+
+        /// <summary>
+        /// Returns a copy of an id list
+        /// </summary>
+        /// <param name="idList">The list to copy</param>
+        /// <returns>The copy</returns>
+        public static List<int> Copy(this List<int> idList)
+        {
+            return new List<int>(idList);
         }
     }
 }

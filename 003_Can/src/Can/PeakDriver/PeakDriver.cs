@@ -10,7 +10,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using Peak.Can.Basic;
-using ComStack.Common;
 using Resources = ComStack.Resources;
 
 namespace Can.PeakDriver

@@ -10,7 +10,6 @@
 using System;
 using System.Windows.Forms;
 using vxlapi_NET;
-using ComStack.Common;
 using Resources = ComStack.Resources;
 
 namespace Can.Vector
