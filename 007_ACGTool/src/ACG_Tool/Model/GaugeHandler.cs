@@ -5,7 +5,7 @@ using GarroNix.Helper;
 using GarroNix.XML;
 using GarvoFen;
 using GarvoFen.Model;
-using Can.CanDriver;
+using static Can.CanDriver;
 using ImageHelper;
 using Localization;
 using System;
@@ -16,7 +16,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows;
-using UDS.UDS;
+using static UDS.UDS;
 
 namespace ACG_Tool.Model
 {
@@ -99,7 +99,7 @@ namespace ACG_Tool.Model
                 string logger = TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId;
                 log.Info(logger);               // **LOG**
                 ThrowExceptionIfFailed(myUdsServiceHandler.DetermineBaudRate());
-                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, true));
+                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true));
                 logger = TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId;
                 log.Info(logger);               // **LOG**
                 ThrowExceptionIfFailed(RequestGaugeProductNumber(ref productNumber));
@@ -248,7 +248,6 @@ namespace ACG_Tool.Model
                     defaultGauge = XmlHandler.GetGaugeFromXml(xmlPath[0]);
                 }
             }
-            myGaugeViewModel.GaugeType = defaultGauge.GetGaugeType();
             // Load the logo properties for the selected gauge
             PPVM = null;            // reset PPVM
             LogoPfad = "...";       // reset LogoPfad
@@ -259,9 +258,10 @@ namespace ACG_Tool.Model
                 myProjectHandler.CloseGaugeConfiguration();
                 return;
             }
+            myGaugeViewModel.GaugeType = defaultGauge.GetGaugeType();
 
             WaitHandler.Instance.SetMainWindowBusy(true,TranslateXml.GetValue("WaitWindow_request_info") + ", " + TranslateXml.GetValue("WaitWindow_please_wait"));
-            if (myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, true) == UdsServiceHandler.RequestStatus.POSITIVE)
+            if (myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true) == UdsServiceHandler.RequestStatus.POSITIVE)
             {
                 string logger = TranslateXml.GetValue("UDS_RequestSensorIdentificationOnCanId") + myCommHandler.MyIsoTp.CanId;
                 log.Info(logger);               // **LOG**
@@ -361,8 +361,8 @@ namespace ACG_Tool.Model
                     if (UInt16.TryParse(myGaugeViewModel.WorkshopNumber, out workshopNumber))
                     {
                         dataToAdd.Value = BitConverter.GetBytes(workshopNumber);
-                        dataToAdd.ValueType = ValueEnum.floatValueType;
-                        dataToAdd.SuperValueType = ValueEnum.noneValueType;
+                        dataToAdd.ValueType = ValueEnum.Double;
+                        dataToAdd.SuperValueType = ValueEnum.Not_Used;
                         dataToAdd.BitOffset = 0;
                         dataToAdd.ByteOffset = 0;
                         myData.Add(dataToAdd);
@@ -377,15 +377,15 @@ namespace ACG_Tool.Model
 
             if (LogoSenden)
             {
-                if (LogoHandler.LoadAndConvertBitmap(LogoPfad) == LogoHandler.Status.ReadSuccessfull)
+                if (LogoHandler.LoadAndConvertBitmap(LogoPfad) == LogoHandler.Status.SUCCESS)
                 {
                     Data dataToAdd = new Data();
 
                     for (int i = 0; i < 7; i++)
                     {
                         dataToAdd = new Data();
-                        dataToAdd.SuperValueType = ValueEnum.noneValueType;
-                        dataToAdd.ValueType = ValueEnum.stringValueType;
+                        dataToAdd.SuperValueType = ValueEnum.Not_Used;
+                        dataToAdd.ValueType = ValueEnum.String;
                         dataToAdd.Index = (ushort)(0xFD01 + i);
                         dataToAdd.Value = LogoHandler.Logo.ObjectList[i].ObjectDataBytes.ToArray();
 
@@ -413,7 +413,7 @@ namespace ACG_Tool.Model
 
             if (myData != null)
             {
-                if (myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, true) == UdsServiceHandler.RequestStatus.POSITIVE)
+                if (myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true) == UdsServiceHandler.RequestStatus.POSITIVE)
                 {
                     foreach (Data data in myData)
                     {
@@ -464,7 +464,7 @@ namespace ACG_Tool.Model
             byte[] message = new byte[0];
             ValueInfo valueInfo = new ValueInfo();
 
-            if (data.SuperValueType != ValueEnum.noneValueType)
+            if (data.SuperValueType != ValueEnum.Not_Used)
             {
                 /* Request sensor information from gauge via UDS message, because sensor informations cannot be directly
                  * overwritten, if only a part of the sensor informations (e.g. only one bit) is to be changed.
@@ -502,7 +502,7 @@ namespace ACG_Tool.Model
 
                 switch (data.ValueType)
                 {
-                    case ValueEnum.booleanValueType:
+                    case ValueEnum.Bool:
                         {
                             byte[] mask = new byte[tmpLength];
                             mask = BitConverter.GetBytes(1 << (int)data.BitOffset);
@@ -525,15 +525,15 @@ namespace ACG_Tool.Model
                             valueInfo.Value = tmp;
                             break;
                         }
-                    case ValueEnum.intValueType:
-                    case ValueEnum.uintValueType:
-                    case ValueEnum.longValueType:
-                    case ValueEnum.floatValueType:
-                    case ValueEnum.byteValueType:
-                    case ValueEnum.sbyteValueType:
-                    case ValueEnum.ushortValueType:
-                    case ValueEnum.shortValueType:
-                    case ValueEnum.stringValueType:
+                    case ValueEnum.Int32:
+                    case ValueEnum.UInt32:
+                    case ValueEnum.Int64:
+                    case ValueEnum.Double:
+                    case ValueEnum.UInt8:
+                    case ValueEnum.Int8:
+                    case ValueEnum.UInt16:
+                    case ValueEnum.Int16:
+                    case ValueEnum.String:
                         {
                             uint normalValueLength = normalValue.GetDataLengthFromVal();
                             Array.Copy(data.Value, 0, tmp, data.ByteOffset, normalValueLength);
@@ -559,31 +559,31 @@ namespace ACG_Tool.Model
         {
             Status status = Status.FAILED;
             CanBaudrate baudrateBeforeUpdate = myCommHandler.MyCanBaudrate;
-            bool isBaudrateSwitchNeeded = baudrateBeforeUpdate != CanBaudrate.baud_250kBit;
+            bool isBaudrateSwitchNeeded = baudrateBeforeUpdate != CanBaudrate.CAN_BAUD_250K;
             try
             {
                 WaitHandler.Instance.SetMainWindowBusy(true, TranslateXml.GetValue("WaitWindow_update") + ", " + TranslateXml.GetValue("WaitWindow_please_wait"));
 
                 WaitHandler.Instance.SetMainWindowBusyText("Start Extended Diagnostic Session");
-                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, false));
+                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, false));
                 WaitHandler.Instance.SetMainWindowBusyText("Control DTC Setting");
-                ThrowExceptionIfFailed(myUdsServiceHandler.ControlDTCSetting(DTCSettingType.ON));
+                ThrowExceptionIfFailed(myUdsServiceHandler.ControlDTCSetting(DTCSettingType.On));
                 WaitHandler.Instance.SetMainWindowBusyText("Communication Control");
-                ThrowExceptionIfFailed(myUdsServiceHandler.CommunicationControl(ControlType.ENABLERXANDTX));
+                ThrowExceptionIfFailed(myUdsServiceHandler.CommunicationControl(ControlType.EnableRxAndTx));
                 WaitHandler.Instance.SetMainWindowBusyText("Verify Mode Transition With Fixed Parameter");
-                ThrowExceptionIfFailed(myUdsServiceHandler.LinkControl_VerifyModeTransitionWithFixedParameter(LinkControlModeIdentifier.can250kBit));
+                ThrowExceptionIfFailed(myUdsServiceHandler.LinkControl_VerifyModeTransitionWithFixedParameter(LinkControlModeIdentifier.CAN250000Baud));
                 WaitHandler.Instance.SetMainWindowBusyText("Transition Mode");
                 ThrowExceptionIfFailed(myUdsServiceHandler.LinkControl_TransitionMode());
 
                 if (isBaudrateSwitchNeeded)
                 {
-                    myUdsServiceHandler.StartDiagnosticSession(SessionType.PROGRAMMINGSESSION, false);
-                    myCommHandler.SetBaudrate(CanBaudrate.baud_250kBit);
+                    myUdsServiceHandler.StartDiagnosticSession(SessionType.ProgrammingSession, false);
+                    myCommHandler.SetBaudrate(CanBaudrate.CAN_BAUD_250K);
                 }
 
-                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.PROGRAMMINGSESSION, false));
+                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ProgrammingSession, false));
                 Thread.Sleep(1500);
-                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.PROGRAMMINGSESSION, true));
+                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ProgrammingSession, true));
                 WaitHandler.Instance.SetMainWindowBusyText("Erase Routine");
                 ThrowExceptionIfFailed(myUdsServiceHandler.EraseRoutine(BitConverter.GetBytes(eraseStartAddress).Reverse().ToArray(), BitConverter.GetBytes(eraseLength).Reverse().ToArray()));
 
@@ -611,7 +611,7 @@ namespace ACG_Tool.Model
 
                 log.Info(TranslateXml.GetValue("UDS_FirmwareUpdate_Success"));
                 status = Status.SUCCESS;
-                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, true));
+                ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true));
             }
             catch (Exception)
             {
@@ -848,7 +848,7 @@ namespace ACG_Tool.Model
                     {
                         tmp = new byte[dataLengthToAddToMsgPosition];
                         Array.Copy(parameters, messagePosition + 2, tmp, 0, dataLengthToAddToMsgPosition);
-                        if (actualGuiElement.GetValueType() != ValueEnum.stringValueType)
+                        if (actualGuiElement.GetValueType() != ValueEnum.String)
                         {
                             Array.Reverse(tmp);
                         }
@@ -864,7 +864,7 @@ namespace ACG_Tool.Model
                 if (needsOffset)
                 {
                     needsOffset = false;                                                  // Set needsOffset back to its default value.
-                    if (actualGuiElement.GetValueType() == ValueEnum.booleanValueType) // Decode boolean received via bit offset
+                    if (actualGuiElement.GetValueType() == ValueEnum.Bool) // Decode boolean received via bit offset
                     {
                         tmpData.Value = new byte[1];        // boolean is to be stored as byte.
                         byte tmp2 = 0;
@@ -1168,13 +1168,13 @@ namespace ACG_Tool.Model
                     {
                         foreach (string eepromValue in eepromValues.EEPROMValues)
                         {
-                            firmware.InterpretEeprom(eepromValue, ref identifier, ref value);
+                            firmware.InterpretEeprom(eepromValue, out identifier, out value);
                             if (identifier != 0)
                             {
                                 Data dataToAdd = new Data();
                                 dataToAdd.Index = identifier;
                                 dataToAdd.Value = value;
-                                dataToAdd.SuperValueType = ValueEnum.noneValueType;
+                                dataToAdd.SuperValueType = ValueEnum.Not_Used;
                                 firmwareData.Add(dataToAdd);
                             }
                         }
@@ -1223,7 +1223,7 @@ namespace ACG_Tool.Model
             // Restore the saved data after flashing.
             WaitHandler.Instance.SetMainWindowBusy(true,TranslateXml.GetValue("WaitWindow_sending")+", " + TranslateXml.GetValue("WaitWindow_please_wait"));
 
-            if (myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDDIAGNOSTICSESSION, true) != UdsServiceHandler.RequestStatus.POSITIVE)
+            if (myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true) != UdsServiceHandler.RequestStatus.POSITIVE)
             {
                 log.Error(TranslateXml.GetValue("UDS_TransferData_Failed"));
                 throw new Exception();
@@ -1251,7 +1251,7 @@ namespace ACG_Tool.Model
             // Write blocks.
             WaitHandler.Instance.SetMainWindowBusy(true,TranslateXml.GetValue("WaitWindow_sending")+", " + TranslateXml.GetValue("WaitWindow_please_wait"));
 
-            ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.EXTENDEDTESTERPRESENT, true));
+            ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true));
 
             foreach (byte[] block in eepromBlocks)
             {

@@ -20,6 +20,7 @@ namespace ACG_Tool.Model
     using System.Reflection;
     using System.Threading;
     using System.Windows;
+    using Localization = global::Localization;
 
     /// <summary>
     /// Class for handling the project.

@@ -6,7 +6,7 @@
 using System;
 using System.ComponentModel;
 
-namespace BriveVik.Wrapper
+namespace ACG_Tool.Wrapper
 {
     /// <summary>
     /// Check box for id based configuration

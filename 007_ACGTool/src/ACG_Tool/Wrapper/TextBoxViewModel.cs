@@ -7,7 +7,7 @@ using System;
 using System.ComponentModel;
 #pragma warning disable CS1591
 
-namespace BriveVik.Wrapper
+namespace ACG_Tool.Wrapper
 {
     /// <summary>
     /// Text box wrapper for id table

@@ -4,12 +4,12 @@
  * window and change its message. The last message that was set is remembered so that later text
  * can be appended to it.
  */
-using BriveVik.GUI;
+using ACG_Tool.GUI;
 using System;
 using System.Windows;
 using System.Windows.Threading;
 
-namespace BriveVik.Model
+namespace ACG_Tool.Model
 {
     public class WaitHandler
     {

@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Windows.Media;
 using Localization;
 
-namespace BriveVik.Wrapper
+namespace ACG_Tool.Wrapper
 {
     public class PicturePathViewModel : AbstractBoxViewModel, INotifyPropertyChanged, IComparable<PicturePathViewModel>
     {

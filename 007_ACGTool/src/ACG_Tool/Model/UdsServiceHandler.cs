@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 using System.Reflection;
 using UDS;
 
-namespace BriveVik.Model
+namespace ACG_Tool.Model
 {
     public class UdsServiceHandler
     {
@@ -77,7 +77,7 @@ namespace BriveVik.Model
             RequestStatus r = RequestStatus.ERROR;
             CommHandler.AnswerStatus status=CommHandler.AnswerStatus.ERROR;
             byte[] seed, key;
-            int securityLevel = sessionType==UDS.UDS.SessionType.REPROGRAMMING?3:1;
+            int securityLevel = sessionType==UDS.UDS.SessionType.CustomerSession?3:1;
             UDS.UDS.UdsMessage reply = null;
             UDS.UDS.UdsMessage request = UDS.UDS.SecurityAccess_RequestSeed((uint)securityLevel);
             if (request != null)
@@ -140,7 +140,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.STARTROUTINELOCALIDENTIFIER;
+            message.Sid = UDS.UDS.SID.RoutineControl;
             byte[] routineIdentifier = new byte[2] { 0xFF, 0x00 };
             byte addressLength = (byte)((startAddress.Length << 4) + length.Length);
             List<byte> parameters = new List<byte>();
@@ -176,7 +176,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.STARTROUTINELOCALIDENTIFIER;
+            message.Sid = UDS.UDS.SID.RoutineControl;
             byte[] routineIdentifier = new byte[2] { 0xFF, 0x01 };
             List<byte> parameters = new List<byte>();
             parameters.Add(0x01);
@@ -208,7 +208,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.REQUESTDOWNLOAD;
+            message.Sid = UDS.UDS.SID.RequestDownload;
             List<byte> parameters = new List<byte>();
             parameters.Add(0x00);
             parameters.Add((byte)((startAddress.Length << 4) +length.Length));
@@ -241,7 +241,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.TRANSFERDATA;
+            message.Sid = UDS.UDS.SID.TransferData;
             List<byte> parameters = new List<byte>();
             parameters.Add(blockCounter);
             parameters.AddRange(payload);
@@ -272,7 +272,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.REQUESTTRANSFEREXIT;
+            message.Sid = UDS.UDS.SID.RequestTransferExit;
             message.Parameters = new byte[0];
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
@@ -300,7 +300,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.CONTROLDTCSETTING;
+            message.Sid = UDS.UDS.SID.ControlDTCSetting;
             message.Parameters = new byte[1] { (byte)setting };
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
@@ -328,7 +328,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.COMMUNICATIONCONTROL;
+            message.Sid = UDS.UDS.SID.CommunicationControl;
             List<byte> parameters = new List<byte>();
             parameters.Add((byte)control);
             parameters.Add(0x01); //communication Type: normal communication messages
@@ -359,7 +359,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.LINK_CONTROL;
+            message.Sid = UDS.UDS.SID.LinkControl;
             message.Parameters = new byte[2] { 0x01, (byte) mode };
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
@@ -387,7 +387,7 @@ namespace BriveVik.Model
             CommHandler.AnswerStatus status = CommHandler.AnswerStatus.ERROR;
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
-            message.Sid = UDS.UDS.SID.LINK_CONTROL;
+            message.Sid = UDS.UDS.SID.LinkControl;
             message.Parameters = new byte[1] { 0x03 };
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
@@ -414,13 +414,13 @@ namespace BriveVik.Model
             log.Info(TranslateXml.GetValue("Comm_determine_baudrate"));
             RequestStatus r = RequestStatus.NEGATIVE;
             List<CanDriver.CanBaudrate> checkList = new List<CanDriver.CanBaudrate>();
-            checkList.Add(CanDriver.CanBaudrate.BAUDRATE_500k);
-            checkList.Add(CanDriver.CanBaudrate.BAUDRATE_250k);
-            checkList.Add(CanDriver.CanBaudrate.BAUDRATE_125k);
+            checkList.Add(CanDriver.CanBaudrate.CAN_BAUD_500K);
+            checkList.Add(CanDriver.CanBaudrate.CAN_BAUD_250K);
+            checkList.Add(CanDriver.CanBaudrate.CAN_BAUD_125K);
             foreach (CanDriver.CanBaudrate baudrate in checkList)
             {
                 this.myCommHandler.SetBaudrate(baudrate);
-                if (RequestStatus.POSITIVE == StartDiagnosticSession(UDS.UDS.SessionType.EXTENDED, false))
+                if (RequestStatus.POSITIVE == StartDiagnosticSession(UDS.UDS.SessionType.ExtendedDiagnosticSession, false))
                 {
                     return RequestStatus.POSITIVE;
                 };
@@ -432,7 +432,7 @@ namespace BriveVik.Model
             RequestStatus r = RequestStatus.ERROR;
             UDS.UDS.UdsMessage answer = null;
             UDS.UDS.UdsMessage request = new UDS.UDS.UdsMessage();
-            request.Sid = UDS.UDS.SID.ECURESET;
+            request.Sid = UDS.UDS.SID.ECUReset;
             request.Parameters = new byte[1] { 0x01 };
             if(CommHandler.AnswerStatus.POSITIVE==myCommHandler.SendUdsRequest(request, ref answer))
             { 
@@ -503,7 +503,7 @@ namespace BriveVik.Model
             parameters.AddRange(blockBytes);
 
             UDS.UDS.UdsMessage request = new UDS.UDS.UdsMessage();
-            request.Sid = UDS.UDS.SID.STARTROUTINELOCALIDENTIFIER;
+            request.Sid = UDS.UDS.SID.RoutineControl;
             request.Parameters = parameters.ToArray();
 
             UDS.UDS.UdsMessage reply = new UDS.UDS.UdsMessage();
@@ -527,7 +527,7 @@ namespace BriveVik.Model
             byte[] key = new byte[1];
             switch (sessionType)
             {
-                case UDS.UDS.SessionType.EXTENDED:
+                case UDS.UDS.SessionType.ExtendedDiagnosticSession:
                     if (seed.Length != 3)
                     {
                         log.Info(TranslateXml.GetValue("UDS_SeedLengthIncorrect"));
@@ -539,7 +539,7 @@ namespace BriveVik.Model
                         key[1] = (byte)((seed[2]) & 0xF2);
                     }
                     break;
-                case UDS.UDS.SessionType.REPROGRAMMING:
+                case UDS.UDS.SessionType.CustomerSession:
                     if (seed.Length != 3)
                     {
                         log.Info(TranslateXml.GetValue("UDS_SeedLengthIncorrect"));
@@ -551,7 +551,7 @@ namespace BriveVik.Model
                         key[1] = (byte)((seed[2]) & 0xF4);
                     }
                     break;
-                case UDS.UDS.SessionType.PROGRAMMING:
+                case UDS.UDS.SessionType.ProgrammingSession:
                     UInt32 keyBufferSize = 1;
                     UInt32 size = 0;
                     sbyte[] levelAndVariant = new sbyte[2] { 0x68, 0x69 };

@@ -6,7 +6,7 @@
  */
 using System.ComponentModel;
 
-namespace BriveVik.Wrapper
+namespace ACG_Tool.Wrapper
 {
     /// <summary>
     /// Abstract base for View models used by data grid

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 #pragma warning disable CS1591
 
-namespace BriveVik.Wrapper
+namespace ACG_Tool.Wrapper
 {
     /// <summary>
     /// Combobox wrapper
