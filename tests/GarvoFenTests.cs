@@ -38,25 +38,38 @@ namespace ACGTool.Tests
         }
 
         [Fact]
-        public void FirmwareInfoIsReadFromThePasswordZip()
+        public void ShippedFirmwareInfoIsRead()
+        {
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Firmware") + Path.DirectorySeparatorChar;
+            List<NewFirmwareInfo> infos = new FirmwareXmlReader().ExtractFirmwareInfoFromZip(folder, "ACG_SW.info");
+
+            NewFirmwareInfo info = Assert.Single(infos);
+            Assert.Equal("01.00.00", info.NewVersion);
+            Assert.Equal("ACG_38335500.mhx", info.FlashFileName);
+        }
+
+        [Fact]
+        public void IncompleteOrMissingFirmwareInfoGivesNull()
         {
             string folder = TestSetup.NewFolder();
-            WriteInfoFile(folder + "good.info", new List<NewFirmwareInfo> { Info("A1_x.mhx", "01.02.03", "01.02.00"), Info("A1_y.mhx", "02.00.00", "01.09.00") });
             WriteInfoFile(folder + "bad.info", new List<NewFirmwareInfo> { Info("A1_x.mhx", "01.02.03", "01.02.00"), Info("B.mhx", "", "01.00.00") });
             FirmwareXmlReader reader = new FirmwareXmlReader();
 
-            List<NewFirmwareInfo> infos = reader.ExtractFirmwareInfoFromZip(folder, "good.info");
-            Assert.Equal(new[] { "01.02.03", "02.00.00" }, infos.Select(i => i.NewVersion));
+            Assert.Null(reader.ExtractFirmwareInfoFromZip(folder, "bad.info"));
+            Assert.Null(reader.ExtractFirmwareInfoFromZip(folder, "missing.info"));
+        }
 
-            NewFirmwareInfo lastMatch = reader.ExtractFirmwareInfoForDeviceType(infos, "A1");
-            Assert.Equal("A1_y.mhx", lastMatch.FlashFileName);
+        [Fact]
+        public void FirmwareIsChosenByDeviceTypeAndOldVersion()
+        {
+            List<NewFirmwareInfo> infos = new List<NewFirmwareInfo> { Info("A1_x.mhx", "01.02.03", "01.02.00"), Info("A1_y.mhx", "02.00.00", "01.09.00") };
+            FirmwareXmlReader reader = new FirmwareXmlReader();
+
+            Assert.Equal("A1_y.mhx", reader.ExtractFirmwareInfoForDeviceType(infos, "A1").FlashFileName);
             Assert.Null(reader.ExtractFirmwareInfoForDeviceType(infos, string.Empty));
             Assert.True(reader.ContainsOldSoftwareVersion(infos[0], "01.02.00"));
             Assert.False(reader.ContainsOldSoftwareVersion(infos[0], "01.02.0"));
             Assert.False(reader.ContainsOldSoftwareVersion(null, "01.02.00"));
-
-            Assert.Null(reader.ExtractFirmwareInfoFromZip(folder, "bad.info"));
-            Assert.Null(reader.ExtractFirmwareInfoFromZip(folder, "missing.info"));
         }
 
         [Fact]

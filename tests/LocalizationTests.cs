@@ -1,6 +1,3 @@
-using System;
-using System.IO;
-using Ionic.Zip;
 using Localization;
 using Xunit;
 
@@ -8,29 +5,16 @@ namespace ACGTool.Tests
 {
     public class LocalizationTests
     {
+        /// <summary>
+        /// The program's XML\LocalizedStrings.res, copied beside the tests, which run in their output folder.
+        /// </summary>
         [Fact]
-        public void TranslationsAreReadFromThePasswordZip()
+        public void ShippedTranslationsAreRead()
         {
-            string folder = Path.Combine(Environment.CurrentDirectory, "XML");
-            Directory.CreateDirectory(folder);
-            using (ZipFile zip = new ZipFile())
-            {
-                zip.Password = "<localization-archive-password>";
-                zip.AddEntry("localization.xml", "<TranslateXml><Text key=\"GUI_Ok\"><DE>Gut</DE><EN>Ok</EN></Text></TranslateXml>");
-                zip.Save(Path.Combine(folder, "TestStrings.res"));
-            }
-            string shipped = TranslateXml.SourceFile;
-            TranslateXml.SourceFile = "TestStrings.res";
-            try
-            {
-                TranslateXml.InitTranslatedDictionnary("EN");
-            }
-            finally
-            {
-                TranslateXml.SourceFile = shipped;
-            }
+            TranslateXml.InitTranslatedDictionnary("EN");
 
-            Assert.Equal("Ok", TranslateXml.GetValue("GUI_Ok"));
+            Assert.Equal("ACG Tool", TranslateXml.GetValue("GUI_ProgramName"));
+            Assert.Equal("Connect", TranslateXml.GetValue("GUI_action_connect"));
             Assert.Equal("-!-", TranslateXml.GetValue("GUI_NoSuchKey"));
         }
     }
