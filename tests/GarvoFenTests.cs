@@ -73,6 +73,22 @@ namespace ACGTool.Tests
         }
 
         [Fact]
+        public void EepromDataIsTakenForTheProductNumberOnly()
+        {
+            NewFirmwareInfo info = Info("A1_x.mhx", "01.02.03", "01.02.00");
+            info.NewEEPROMValuesList.Add(new NewEEPROMValues { A2CNumbers = { "A2C38335500" }, ReadWrite = { "FDB8", "0000" }, WriteBlocks = { "0A0B", "" }, EEPROMValues = { "FDBE1E" } });
+            info.NewEEPROMValuesList.Add(new NewEEPROMValues { A2CNumbers = { "A2C38331000" }, ReadWrite = { "FDB3" } });
+
+            Assert.True(info.ContainsReadWrite("38335500"));
+            Assert.True(info.ContainsWriteBlocks("38335500"));
+            Assert.True(info.ContainsEEPROMValues("38335500"));
+            Assert.False(info.ContainsEEPROMValues("38331000"));
+            Assert.False(info.ContainsReadWrite("12345678"));
+            Assert.Equal(new List<ushort> { 0xFDB8 }, info.GetReadWrite("38335500"));
+            Assert.Equal(new[] { new byte[] { 0x0A, 0x0B } }, info.GetWriteBlocksFromXml("38335500"));
+        }
+
+        [Fact]
         public void EepromStringsAreDecoded()
         {
             FirmwareXmlReader reader = new FirmwareXmlReader();

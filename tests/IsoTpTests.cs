@@ -98,6 +98,20 @@ namespace ACGTool.Tests
         }
 
         [Fact]
+        public void FlowControlWaitIsAwaitedAndOverflowEndsTheTransfer()
+        {
+            byte[] request = Enumerable.Range(0, 20).Select(i => (byte)i).ToArray();
+
+            Gauge(0x31, 0x00, 0x00);
+            Gauge(0x30, 0x00, 0x00);
+            Assert.Equal(IsoTp.Status.SUCCESS, isoTp.Send(request, 100));
+
+            driver.ClearBuffer();
+            Gauge(0x32, 0x00, 0x00);
+            Assert.Equal(IsoTp.Status.FAILED, isoTp.Send(request, 100));
+        }
+
+        [Fact]
         public void MultiFrameAnswerIsReassembled()
         {
             Gauge(0x10, 0x14, 0x62, 0xF1, 0x94, 0x01, 0x02, 0x03);
