@@ -108,7 +108,18 @@ namespace ACG_Tool.Model
         public Status Connect()
         {
             CanDriver driver = new PeakDriver();
-            if (driver.CheckDriver() != CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+            CanDriver.CanStatus peakStatus;
+            try
+            {
+                peakStatus = driver.CheckDriver();
+            }
+            catch (DllNotFoundException)
+            {
+                // Without the PEAK library there is no PEAK driver either.
+                peakStatus = CanDriver.CanStatus.CAN_STATUS_FAILED;
+            }
+
+            if (peakStatus != CanDriver.CanStatus.CAN_STATUS_SUCCESS)
             {
                 driver = new VectorDriver();
             }
@@ -133,9 +144,12 @@ namespace ACG_Tool.Model
         public Status CheckConnection()
         {
             string hardwareType = string.Empty;
-            if (this.myDriver != null && this.myDriver.GetHardwareType(ref hardwareType) == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+            lock (this.requestLock)
             {
-                return Status.SUCCESS;
+                if (this.myDriver != null && this.myDriver.GetHardwareType(ref hardwareType) == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+                {
+                    return Status.SUCCESS;
+                }
             }
 
             return Status.FAILED;
@@ -147,11 +161,14 @@ namespace ACG_Tool.Model
         /// <returns>SUCCESS when it was released</returns>
         public Status Disconnect()
         {
-            CanDriver driver = this.myDriver;
-            this.myDriver = null;
-            if (driver != null && driver.Uninitialize() == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+            lock (this.requestLock)
             {
-                return Status.SUCCESS;
+                CanDriver driver = this.myDriver;
+                this.myDriver = null;
+                if (driver != null && driver.Uninitialize() == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+                {
+                    return Status.SUCCESS;
+                }
             }
 
             return Status.FAILED;
@@ -165,13 +182,13 @@ namespace ACG_Tool.Model
         public Status SetBaudrate(CanDriver.CanBaudrate baudrate)
         {
             this.MyCanBaudrate = baudrate;
-            if (this.myDriver == null)
-            {
-                return Status.SUCCESS;
-            }
-
             lock (this.requestLock)
             {
+                if (this.myDriver == null)
+                {
+                    return Status.SUCCESS;
+                }
+
                 this.myDriver.Uninitialize();
                 return this.StartDriver();
             }
@@ -231,12 +248,11 @@ namespace ACG_Tool.Model
         }
 
         /// <summary>
-        /// Opens the driver at the baudrate and lets only the gauge's answers through.
+        /// Opens the driver at the baudrate; the transport keeps only the gauge's answers.
         /// </summary>
         private Status StartDriver()
         {
-            if (this.myDriver.Initialize(this.MyCanBaudrate) == CanDriver.CanStatus.CAN_STATUS_SUCCESS &&
-                this.myDriver.SetFilter(this.MyIsoTp.ResponseId, this.MyIsoTp.ResponseId, this.MyIsoTp.Mode) == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
+            if (this.myDriver.Initialize(this.MyCanBaudrate) == CanDriver.CanStatus.CAN_STATUS_SUCCESS)
             {
                 return Status.SUCCESS;
             }
