@@ -281,7 +281,7 @@ namespace ACG_Tool.Model
                     myGaugeViewModel.IsSaveAsEnabled = true;
                     myGaugeViewModel.IsCloseEnabled = false;
 
-                    // Save the changed element ids in a local list.
+                    // Nothing differs from the gauge yet.
                     myGaugeViewModel.InitValueChangedStatus(myProjectHandler.MyGauge);
 
                     // Receive correct images from gauge
@@ -394,6 +394,7 @@ namespace ACG_Tool.Model
 
                 }
                 LogoPfad = "...";
+                LogoSenden = false;
                 PPVM.BackgroundColor = System.Windows.Media.Brushes.White;
             }
 

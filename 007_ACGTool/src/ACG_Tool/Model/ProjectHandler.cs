@@ -329,8 +329,8 @@ namespace ACG_Tool.Model
               switch (this.CurrentStatus)
                 {
                     // Online, a file is accepted only if its GaugeName matches MyGauge's. It is
-                    // shown through GuiGauge, but MyGauge itself stays as it was and Close stays
-                    // disabled.
+                    // shown through GuiGauge; MyGauge stays the connected gauge's object, takes the
+                    // shown values when they are saved or sent, and Close stays disabled.
                     case ConnectionStatus.ONLINE:
                         /* Online mode, check datefiles and if they are equal overwrite gui gauge */
                         if (xmlGauge.GeneralInfo.GaugeName == this.MyGauge.GeneralInfo.GaugeName)
@@ -353,8 +353,8 @@ namespace ACG_Tool.Model
                         }
 
                         break;
-                    // Offline, the file becomes MyGauge, and InitValueChangedStatus takes it as
-                    // the baseline for later change detection.
+                    // Offline, the file becomes MyGauge, and InitValueChangedStatus clears the
+                    // changed flag.
                     case ConnectionStatus.OFFLINE:
                         /* Offline mode write gauge to gui */
                         this.MyGauge = xmlGauge;
@@ -399,7 +399,6 @@ namespace ACG_Tool.Model
                 log.Info(TranslateXml.GetValue("GUI_save_success") + ": " + xmlFile);
                 this.MyMainWindow.ShowMessageBox(TranslateXml.GetValue("GUI_save_success"), TranslateXml.GetValue("Toolbar_Save"), MessageBoxButton.OK, MessageBoxImage.Information);
                 fileStatus = Status.SUCCESS;
-                /* Rewrite the gui-xml-gauge for comparison with data handled changes */
                 this.MyGaugeViewModel.InitValueChangedStatus(this.MyGauge);
                 this.MyGaugeViewModel.IsSaveEnabled = false;
                 this.CurrentFile = xmlFile;

@@ -1,10 +1,11 @@
 /*
  * The view model of the main window. GuiGauge is the gauge shown: WriteProjectDataToGui turns its
  * elements into the rows of the three sections (gauge info, display info, source info), and
- * WriteGuiDataToProject writes the edited rows back into it. The gauge given to
- * InitValueChangedStatus is kept as a copy, and ChangedElementsIdList lists the ids whose row
- * differs from that copy. The remaining properties are the state of the window's controls, set by
- * ProjectHandler and GaugeHandler from the UI thread and from the connection thread.
+ * WriteGuiDataToProject writes the edited rows back into it and into ProjectHandler.MyGauge, the
+ * gauge that is saved and sent. ChangedElementsIdList lists the ids whose row differs from what
+ * the connected gauge holds (ProjectHandler.MyConnectedGauge). The remaining properties are the
+ * state of the window's controls, set by ProjectHandler and GaugeHandler from the UI thread and
+ * from the connection thread.
  */
 namespace ACG_Tool.ViewModel
 {
@@ -46,7 +47,6 @@ namespace ACG_Tool.ViewModel
         private static readonly ILog log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         private readonly ProjectHandler myProjectHandler;
-        private Gauge unchangedGauge;
         private string windowTitle;
         private string onlineOfflineButtonTag;
         private string onlineOfflineButtonContent;
@@ -196,23 +196,18 @@ namespace ACG_Tool.ViewModel
         public SectionViewModel SourceInfoViewModel { get; private set; }
 
         /// <summary>
-        /// Gets the ids of the elements whose row differs from the gauge given to InitValueChangedStatus.
+        /// Gets the ids of the elements whose row differs from what the connected gauge holds.
         /// </summary>
         public List<int> ChangedElementsIdList
         {
             get
             {
                 List<int> changedIds = new List<int>();
-                if (this.unchangedGauge == null)
-                {
-                    return changedIds;
-                }
-
                 foreach (AbstractBoxViewModel row in this.AllRows())
                 {
                     bool changed = false;
                     int id = int.Parse(row.Id);
-                    if (this.unchangedGauge.HasItemValueBeenChanged(id, RowText(row), ref changed) == GaugeExtensions.Status.SUCCESS && changed)
+                    if (this.myProjectHandler.MyConnectedGauge.HasItemValueBeenChanged(id, RowText(row), ref changed) == GaugeExtensions.Status.SUCCESS && changed)
                     {
                         changedIds.Add(id);
                     }
@@ -244,46 +239,53 @@ namespace ACG_Tool.ViewModel
         }
 
         /// <summary>
-        /// Writes the values of the rows into GuiGauge.
+        /// Writes the values of the rows into GuiGauge and, when it is another object, into MyGauge.
         /// </summary>
         /// <returns>FAILED when a value is not valid for its element</returns>
         public Status WriteGuiDataToProject()
         {
+            Gauge myGauge = this.myProjectHandler.MyGauge;
             foreach (AbstractBoxViewModel row in this.AllRows())
             {
-                GuiElement element = (GuiElement)row.GetValue();
-                if (row is CheckBoxViewModel checkBox)
+                GuiElement shown = (GuiElement)row.GetValue();
+
+                // After an Open while online the file is shown, but MyGauge is what is saved and sent.
+                GuiElement[] elements = myGauge == this.GuiGauge ? new[] { shown } : new[] { shown, myGauge.GetGuiElementFromId(int.Parse(row.Id)) };
+                foreach (GuiElement element in elements)
                 {
-                    element.SingleItem.ItemValue.BoolValue = checkBox.IsChecked;
-                }
-                else if (row is TextBoxViewModel textBox)
-                {
-                    Value value = element.SingleItem.ItemValue;
-                    string text = textBox.Text;
-                    if (IsNumber(value))
+                    if (row is CheckBoxViewModel checkBox)
                     {
-                        bool unused = false;
-                        if (this.GuiGauge.IsDoubleUpDownValueValid(element.SingleItem.ItemId, text, ref unused) != GaugeExtensions.Status.SUCCESS)
-                        {
-                            log.Warn(TranslateXml.GetValue("XML_GuiTextBoxValueInvalid") + text + ". ID: " + row.Id);
-                            return Status.FAILED;
-                        }
-
-                        if (!string.IsNullOrEmpty(value.OperationGUIGauge))
-                        {
-                            text = Calculator.Calculate(value.OperationGUIGauge, Convert.ToDouble(text)).ToString();
-                        }
+                        element.SingleItem.ItemValue.BoolValue = checkBox.IsChecked;
                     }
+                    else if (row is TextBoxViewModel textBox)
+                    {
+                        Value value = element.SingleItem.ItemValue;
+                        string text = textBox.Text;
+                        if (IsNumber(value))
+                        {
+                            bool unused = false;
+                            if (this.GuiGauge.IsDoubleUpDownValueValid(element.SingleItem.ItemId, text, ref unused) != GaugeExtensions.Status.SUCCESS)
+                            {
+                                log.Warn(TranslateXml.GetValue("XML_GuiTextBoxValueInvalid") + text + ". ID: " + row.Id);
+                                return Status.FAILED;
+                            }
 
-                    ValueProperty(value).SetValue(value, text);
-                }
-                else if (row is ComboBoxViewModel comboBox && comboBox.SelectedData != null)
-                {
-                    element.ComboList.SelectedValue = comboBox.SelectedData.Id;
-                }
-                else if (row is PicturePathViewModel picturePath)
-                {
-                    element.PicturePath.ItemValue.StringValue = picturePath.Text;
+                            if (!string.IsNullOrEmpty(value.OperationGUIGauge))
+                            {
+                                text = Calculator.Calculate(value.OperationGUIGauge, Convert.ToDouble(text)).ToString();
+                            }
+                        }
+
+                        ValueProperty(value).SetValue(value, text);
+                    }
+                    else if (row is ComboBoxViewModel comboBox && comboBox.SelectedData != null)
+                    {
+                        element.ComboList.SelectedValue = comboBox.SelectedData.Id;
+                    }
+                    else if (row is PicturePathViewModel picturePath)
+                    {
+                        element.PicturePath.ItemValue.StringValue = picturePath.Text;
+                    }
                 }
             }
 
@@ -291,12 +293,11 @@ namespace ACG_Tool.ViewModel
         }
 
         /// <summary>
-        /// Keeps a copy of the gauge to find the changed values against.
+        /// Marks the values as unchanged since they were loaded or saved.
         /// </summary>
         /// <param name="gauge">The gauge as loaded or saved</param>
         public void InitValueChangedStatus(Gauge gauge)
         {
-            this.unchangedGauge = gauge.Copy();
             this.WereValuesChanged = false;
         }
 
