@@ -1,6 +1,7 @@
 /*
- * The start of the program: loads the translations, configures the logging and opens the main
- * window. Exceptions that nothing else handles are shown through the ErrorReporter.
+ * The start of the program: configures log4net from App.config, loads the translations,
+ * configures the logging and opens the main window. Exceptions that nothing else handles are
+ * shown through the ErrorReporter.
  */
 namespace ACG_Tool.GUI
 {
@@ -24,6 +25,7 @@ namespace ACG_Tool.GUI
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             AppDomain.CurrentDomain.UnhandledException += (domain, args) => ErrorReporter.ShowErrorMessage((Exception)args.ExceptionObject, domain);
+            log4net.Config.XmlConfigurator.Configure();
             try
             {
                 TranslateXml.InitTranslatedDictionnary(Language);
