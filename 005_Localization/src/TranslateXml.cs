@@ -25,6 +25,7 @@ namespace Localization
                 {
                     foreach (System.Xml.XmlNode nodeContent in nodeTranslate.ChildNodes)
                     {
+                        Value = string.Empty;
                         foreach (System.Xml.XmlNode nodeLanguage in nodeContent.ChildNodes)
                         {
                             if (language == nodeLanguage.Name)
