@@ -50,6 +50,11 @@ namespace ACGTool.Tests
             Assert.Equal(NRC.ROOR, negative.Nrc);
             Assert.Equal(ResponseStatus.NegativeResponse, SID.ReadDataByIdentifier.InterpretResponse(negative));
 
+            UdsMessage markerOnly = InterpretMessage(SID.ReadDataByIdentifier, new byte[] { 0x7F });
+            Assert.True(markerOnly.IsNrc);
+            Assert.Equal(NRC.NOT_DECLARED, markerOnly.Nrc);
+            Assert.Empty(markerOnly.Parameters);
+
             UdsMessage other = InterpretMessage(SID.ReadDataByIdentifier, new byte[] { 0x50, 0x03 });
             Assert.Equal(ResponseStatus.UnknownResponse, SID.ReadDataByIdentifier.InterpretResponse(other));
         }

@@ -299,11 +299,11 @@ namespace UDS
       SecurityAccess_PR = 0x67,
       CommunicationControl_PR = 0x68,
       TesterPresent_PR = 0x7E,
-      AccessTimingParameter_PR = 0xB3,
-      SecuredDataTransmission_PR = 0xB4,
-      ControlDTCSetting_PR = 0xB5,
-      ResponseOnEvent_PR = 0xB6,
-      LinkControl_PR = 0xB7,
+      AccessTimingParameter_PR = 0xC3,
+      SecuredDataTransmission_PR = 0xC4,
+      ControlDTCSetting_PR = 0xC5,
+      ResponseOnEvent_PR = 0xC6,
+      LinkControl_PR = 0xC7,
       ReadDataByIdentifier_PR = 0x62,
       ReadMemoryByAddress_PR = 0x63,
       ReadScalingDataByIdentifier_PR = 0x64,
@@ -618,8 +618,7 @@ namespace UDS
           ret.Nrc = NRC.NOT_DECLARED;
         }
 
-        ret.Parameters = new byte[message.Length - 2];
-        Array.Copy(message, 2, ret.Parameters, 0, message.Length - 2);
+        ret.Parameters = message.Skip(2).ToArray();
       }
       else
       {
