@@ -120,13 +120,14 @@ namespace ACGTool.Tests
         {
             string folder = TestSetup.NewFolder();
             string header = "S00900004845414445524D";
-            File.WriteAllText(folder + "ok.mhx", string.Join("\n", header, Record(0x1000, 0), Record(0x1010, 16), Record(0x2000, 32), "S9030000FC") + "\n");
+            File.WriteAllText(folder + "ok.mhx", string.Join("\n", header, Record(0x1000, 0), Record(0x1010, 16), Record(0x2000, 32), "S5030003F9", "S9030000FC") + "\n");
+            File.WriteAllText(folder + "truncated.mhx", string.Join("\n", header, Record(0x1000, 0), "S1131010") + "\n");
             string broken = Record(0x1000, 0);
             File.WriteAllText(folder + "broken.mhx", broken.Substring(0, broken.Length - 2) + "00\n");
             MhxToByte mhx = new MhxToByte();
 
             List<SRecordModel> records = mhx.MHXBinaryReader(folder + "ok.mhx");
-            Assert.Equal(new[] { 0, 1, 1, 1, 9 }, records.Select(r => r.Type));
+            Assert.Equal(new[] { 0, 1, 1, 1, 5, 9 }, records.Select(r => r.Type));
             Assert.Equal(16, records[1].DataCount);
 
             List<MhxToByte.MhxSegment> segments = mhx.ExtractSegmentsFromRecords(records);
@@ -138,6 +139,7 @@ namespace ACGTool.Tests
             Assert.Equal(0x2000u, segments[1].StartAddress);
 
             Assert.Null(mhx.MHXBinaryReader(folder + "broken.mhx"));
+            Assert.Null(mhx.MHXBinaryReader(folder + "truncated.mhx"));
         }
     }
 }

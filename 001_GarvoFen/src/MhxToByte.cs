@@ -26,7 +26,7 @@ namespace GarvoFen
         private const int SRECORD_ADDRESS_OFFSET = BYTE_COUNT_OFFSET + BYTE_COUNT_LENGTH;
         private const int SRECORD_ADDRESS_LENGTH = 4;
         private const int CHECKSUM_LENGTH = 2;
-        private static int[] sRecord_Address_Length = new int[] { 4, 4, 6, 8, 8, 4, 4, 8, 6, 4 };
+        private static int[] sRecord_Address_Length = new int[] { 4, 4, 6, 8, 8, 4, 6, 8, 6, 4 };
         private const int SRECORD_TYPE_S0 = 0;
         private const int SRECORD_TYPE_S1 = 1;
         private const int SRECORD_TYPE_S2 = 2;
@@ -81,6 +81,7 @@ namespace GarvoFen
                     currentSRecord.DataCount * 2, CHECKSUM_LENGTH), 16);
             }
             if (SRECORD_TYPE_S5 == currentSRecord.Type ||
+                SRECORD_TYPE_S6 == currentSRecord.Type ||
                 SRECORD_TYPE_S7 == currentSRecord.Type ||
                 SRECORD_TYPE_S8 == currentSRecord.Type ||
                 SRECORD_TYPE_S9 == currentSRecord.Type)
@@ -146,6 +147,7 @@ namespace GarvoFen
                 message.AppendLine(TranslateXml.GetValue("FirmwareUpdate_ExtractXml_ReadMhxFileFailed") + filePath)
                        .AppendLine(ex.ToString());
                 log.Error(message.ToString());
+                result = null;
             }
             return result;
         }
@@ -163,7 +165,7 @@ namespace GarvoFen
             {
                 foreach (SRecordModel sRecord in records)
                 {
-                    if (sRecord.Type == SRECORD_TYPE_S0 | sRecord.Type == SRECORD_TYPE_S9) continue; //skip header and termination records
+                    if (sRecord.Type != SRECORD_TYPE_S1 && sRecord.Type != SRECORD_TYPE_S2 && sRecord.Type != SRECORD_TYPE_S3) continue; //skip header, count and termination records
 
                     if (sRecord.Address != lastAddress + 0x10) //new segment
                     {
@@ -203,7 +205,7 @@ namespace GarvoFen
 
             foreach (MhxSegment segment in segments)
             {
-                if (segment.StartAddress == 0 || segment.Length == 0 || segment.EndAddress == 0 || segment.Payload == null || segment.Payload.Count == 0)
+                if (segment.Length == 0 || segment.Payload == null || segment.Payload.Count == 0)
                     valid = false;
             }
             return valid;

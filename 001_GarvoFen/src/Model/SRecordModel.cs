@@ -9,11 +9,11 @@ namespace GarvoFen.Model
     public class SRecordModel
     {
         private static byte startSign = 0x53; 
-        private static int[] sRecord_Address_Length = new int[] { 4, 4, 6, 8, 8, 4, 4, 8, 6, 4 };
+        private static int[] sRecord_Address_Length = new int[] { 4, 4, 6, 8, 8, 4, 6, 8, 6, 4 };
 
         #region Properties
         public byte[] Data { get; set; }
-        public byte StartSign { get; }
+        public byte StartSign { get { return startSign; } }
         private int dataLength ;
         public int DataLength {
             get {
