@@ -195,7 +195,7 @@ namespace ImageHelper
             int i = _rowList.Count;
             for (; i % 8 > 0; i++);
 
-            while (_rowList.Count <= i)
+            while (_rowList.Count < i)
             {
                 _rowList.Add(new Row(new byte[_rowbyteCount]));
             }
