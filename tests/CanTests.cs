@@ -1,6 +1,7 @@
 using Can;
 using Can.PeakDriver;
 using Can.Vector;
+using vxlapi_NET;
 using Xunit;
 using static Can.CanDriver;
 
@@ -81,6 +82,13 @@ namespace ACGTool.Tests
             Put(gauge, 0x18DAF817, CanMode.CAN_MODE_EXTENDED, 0x01);
             Assert.Equal(CanStatus.CAN_STATUS_SUCCESS, driver.ClearBuffer());
             Assert.Equal(ReceiveStatus.EMPTY, driver.Read(out message));
+
+            // A standard frame goes out without the extended-id flag (read off the stand-in's one port).
+            Assert.Equal(CanStatus.CAN_STATUS_SUCCESS, driver.SetFilter(0x7E8, 0x7E8, CanMode.CAN_MODE_STANDARD));
+            Put(gauge, 0x7E8, CanMode.CAN_MODE_STANDARD, 0x01);
+            XLClass.xl_event raw = new XLClass.xl_event();
+            Assert.Equal(XLDefine.XL_Status.XL_SUCCESS, new XLDriver().XL_Receive(1, ref raw));
+            Assert.Equal(0x7E8u, raw.tagData.can_Msg.id);
 
             Assert.Equal(CanStatus.CAN_STATUS_SUCCESS, driver.Uninitialize());
             Assert.Equal(CanStatus.CAN_STATUS_FAILED, driver.GetHardwareType(ref hardware));

@@ -42,7 +42,7 @@ namespace Peak.Can.Basic
 
 	public enum TPCANParameter : byte
 	{
-		PCAN_RECEIVE_STATUS,
+		PCAN_MESSAGE_FILTER,
 		PCAN_HARDWARE_NAME,
 	}
 
@@ -93,14 +93,24 @@ namespace Peak.Can.Basic
 			return TPCANStatus.PCAN_ERROR_OK;
 		}
 
+		/// <summary>
+		/// PCAN_MESSAGE_FILTER 0 (PCAN_FILTER_CLOSE) lets no frame pass until FilterMessages opens a
+		/// range; any other value (PCAN_FILTER_OPEN) lets every frame pass.
+		/// </summary>
 		public static TPCANStatus SetValue(ushort channel, TPCANParameter parameter, ref uint value, uint size)
 		{
 			TPCANStatus status = CheckChannel(channel);
 			if (status == TPCANStatus.PCAN_ERROR_OK)
 			{
-				if (parameter != TPCANParameter.PCAN_RECEIVE_STATUS)
+				if (parameter != TPCANParameter.PCAN_MESSAGE_FILTER)
 				{
 					return TPCANStatus.PCAN_ERROR_ILLPARAMTYPE;
+				}
+				lock (busLock)
+				{
+					filterSet = value == 0;
+					filterFrom = 1;
+					filterTo = 0;
 				}
 			}
 			return status;

@@ -83,8 +83,10 @@ namespace Can.PeakDriver
 			catch (Exception err)
 			{
 				// Exceptions from the library call, such as a PCAN-Basic DLL that cannot be
-				// loaded, are shown in a message box rather than rethrown.
+				// loaded, are shown in a message box rather than rethrown, and the channel counts
+				// as not opened.
 				MessageBox.Show(err.ToString());
+				status = CanStatus.CAN_STATUS_FAILED;
 			}
 
 			return status;
@@ -148,9 +150,10 @@ namespace Can.PeakDriver
 			}
 
 			condition = 0;
-			// Writes 0 to the channel's PCAN_RECEIVE_STATUS parameter first. If that fails, the
-			// filter is never applied and FAILED is returned.
-			error = PCANBasic.SetValue(PCANBasic.PCAN_USBBUS1, TPCANParameter.PCAN_RECEIVE_STATUS, ref condition, sizeof(UInt32));
+			// Closes the channel's message filter first (PCAN_MESSAGE_FILTER = 0, PCAN_FILTER_CLOSE),
+			// so only the range below passes. If that fails, the filter is never applied and FAILED
+			// is returned.
+			error = PCANBasic.SetValue(PCANBasic.PCAN_USBBUS1, TPCANParameter.PCAN_MESSAGE_FILTER, ref condition, sizeof(UInt32));
 			if (error != TPCANStatus.PCAN_ERROR_OK)
 			{
 				PCANBasic.GetErrorText(error, 0, strMsg);

@@ -74,8 +74,10 @@ namespace Can.Vector
 			XLDefine.XL_Status XLstatus2 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 			XLDefine.XL_Status XLstatus3 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 			XLDefine.XL_Status XLstatus4 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status XLstatus5 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status XLstatus6 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 
-			// Every step below runs even if an earlier one failed. Only the four captured statuses
+			// Every step below runs even if an earlier one failed. Only the six captured statuses
 			// decide the result at the end.
 			XLstatus1 = CANDemo.XL_OpenDriver();
 			XLClass.xl_driver_config driverConfig = new vxlapi_NET.XLClass.xl_driver_config();
@@ -111,10 +113,10 @@ namespace Can.Vector
 			XLstatus3 = CANDemo.XL_OpenPort(ref portHandle, appName, accessMask, ref permissionMask, 1024, vxlapi_NET.XLDefine.XL_InterfaceVersion.XL_INTERFACE_VERSION_V3, vxlapi_NET.XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN);
 
 			// Setup channels
-			CANDemo.XL_CanSetChannelBitrate(portHandle, permissionMask, GetBaudrateValue(baudrate));
+			XLstatus5 = CANDemo.XL_CanSetChannelBitrate(portHandle, permissionMask, GetBaudrateValue(baudrate));
 			// Normal output mode, as opposed to silent mode, lets the channel send and acknowledge
 			// frames on the bus.
-			CANDemo.XL_CanSetChannelOutput(portHandle, permissionMask, XLDefine.XL_OutputMode.XL_OUTPUT_MODE_NORMAL);
+			XLstatus6 = CANDemo.XL_CanSetChannelOutput(portHandle, permissionMask, XLDefine.XL_OutputMode.XL_OUTPUT_MODE_NORMAL);
 
 			// Activate channel
 			XLstatus4 = CANDemo.XL_ActivateChannel(portHandle, accessMask, XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN, XLDefine.XL_AC_Flags.XL_ACTIVATE_NONE);
@@ -122,7 +124,9 @@ namespace Can.Vector
 			if (XLstatus1 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
 			   XLstatus2 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
 			   XLstatus3 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus4 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
+			   XLstatus4 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   XLstatus5 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   XLstatus6 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				log.Error(Resources.Strings.Msg_VECTORInitializeFailed_Text + ", baudrate: " + baudrate.ToString());
 				status = CanStatus.CAN_STATUS_FAILED;
@@ -314,9 +318,9 @@ namespace Can.Vector
 			XLDefine.XL_Status XLstatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 			XLClass.xl_event xlEvent = new vxlapi_NET.XLClass.xl_event();
 
-			// Adding 0x80000000 sets the extended-ID flag, so ID 0x18DAF110 goes out as
-			// 0x98DAF110. Read strips the same bit from incoming IDs.
-			xlEvent.tagData.can_Msg.id = message.ID + 0x80000000;
+			// In extended mode, adding 0x80000000 sets the extended-ID flag, so ID 0x18DAF110 goes
+			// out as 0x98DAF110. Read strips the same bit from incoming IDs.
+			xlEvent.tagData.can_Msg.id = mode == CanMode.CAN_MODE_EXTENDED ? message.ID + 0x80000000 : message.ID;
 			xlEvent.tagData.can_Msg.dlc = message.LEN;
 			xlEvent.tagData.can_Msg.data = message.DATA;
 			xlEvent.tag = XLDefine.XL_EventTags.XL_TRANSMIT_MSG;
@@ -421,12 +425,13 @@ namespace Can.Vector
 			XLDefine.XL_Status result = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 
 			// A successful XL_OpenDriver is taken to mean the Vector driver is installed; any
-			// other status reports failure.
+			// other status reports failure. The driver opened for the check is closed again.
 			result = CANDemo.XL_OpenDriver();
 
 			if (result == vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				status = CanStatus.CAN_STATUS_SUCCESS;
+				CANDemo.XL_CloseDriver();
 			}
 			return status;
 		}
