@@ -113,6 +113,21 @@ namespace ACGTool.Tests
             Assert.Equal(2u, bigEndian.GetGuiElementFromId(1).SingleItem.ItemValue.GetDataLengthFromVal());
         }
 
+        [Fact]
+        public void PicturePathsTakePartAndUnknownIdsFail()
+        {
+            GuiElement picture = new GuiElement { PicturePath = new PicturePath { ItemId = 7, ItemIndex = 0xFD01, ItemValue = new Value { Type = ValueEnum.String, StringValue = "logo.bmp" } } };
+            Gauge gauge = NewGauge(Single(1, 0xFD10, ValueEnum.UInt8, "1"), picture);
+
+            Data extracted = gauge.ExtractGaugeInfo(new List<int> { 7 }).Single();
+            Assert.Equal(7, extracted.Id);
+            Assert.Equal(0xFD01, extracted.Index);
+
+            Assert.Equal(GaugeExtensions.Status.SUCCESS, gauge.SetGaugeInfo(new List<Data> { new Data { Id = 7, Value = new byte[792] } }));
+            Assert.Equal(string.Empty, picture.PicturePath.ItemValue.StringValue);
+            Assert.Equal(GaugeExtensions.Status.FAILED, gauge.SetGaugeInfo(new List<Data> { new Data { Id = 9, Value = new byte[] { 1 } } }));
+        }
+
         private static string ValueText(Value value)
         {
             return new[] { value.Int8Value, value.UInt8Value, value.Int16Value, value.UInt16Value, value.Int32Value, value.UInt32Value, value.Int64Value, value.UInt64Value, value.DoubleValue }.Single(v => v != null);

@@ -499,6 +499,11 @@ namespace GarroNix.Helper
                         data.SuperValueType = guiElement.ComboList.ComboSuperValue.Value.Type;
                     }
                 }
+                else if (guiElement.PicturePath != null)
+                {
+                    data.Id = guiElement.PicturePath.ItemId;
+                    data.Index = guiElement.PicturePath.ItemIndex;
+                }
                 dataList.Add(data);
             }
             if (dataList.Count == 0)
@@ -523,7 +528,11 @@ namespace GarroNix.Helper
             {
                 GarroNix.XML.GuiElement guiElement = new GarroNix.XML.GuiElement();
                 guiElement = target.GetGuiElementFromId(param.Id);
-                if (guiElement.SingleItem != null)
+                if (guiElement == null)
+                {
+                    help = Status.FAILED;
+                }
+                else if (guiElement.SingleItem != null)
                 {
                     help = guiElement.setSingleItemValue(param.Value);
 
@@ -828,6 +837,9 @@ namespace GarroNix.Helper
                     // SMART GAUGE (TACHO)         100 | 3000
                     case "A2C38328200":       // 2 norm  3000rpm No disp
                     case "A2C38328100":       // 8 norm  3000rpm No disp
+                        result = GaugeVariant.Tachometer_without_display;
+                        break;
+
                     case "A2C38328000":       // 8 norm 0°3300° With disp
                     case "A2C38327900":       // 4 norm 0°3300° With disp
                     case "A2C38330300":       // 5/10  100:10:200   Frz
@@ -1299,7 +1311,7 @@ namespace GarroNix.Helper
             Status result = Status.SUCCESS;
             try
             {
-                item.SingleItem.ItemValue.StringValue = String.Empty;
+                item.PicturePath.ItemValue.StringValue = String.Empty;
             }
             catch
             {
