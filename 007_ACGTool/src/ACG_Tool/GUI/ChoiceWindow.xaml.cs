@@ -58,7 +58,7 @@ namespace ACG_Tool.GUI
                     MessageBox.Show(TranslateXml.GetValue("XML_wrong_format"), TranslateXml.GetValue("GUI_error"), MessageBoxButton.OK, MessageBoxImage.Error);
                     log.Fatal(TranslateXml.GetValue("XML_wrong_format"));
                 }
-                else if (e is FileNotFoundException)
+                else if (e is FileNotFoundException || e is DirectoryNotFoundException)
                 {
                     MessageBox.Show(TranslateXml.GetValue("XML_file_not_found") + "\n" + defaultGaugeDirectory, TranslateXml.GetValue("GUI_error"), MessageBoxButton.OK, MessageBoxImage.Error);
                     log.Fatal(TranslateXml.GetValue("XML_file_not_found"));

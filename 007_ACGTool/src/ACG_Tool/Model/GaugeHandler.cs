@@ -453,6 +453,7 @@ namespace ACG_Tool.Model
             }
             else
             {
+                status = Status.FAILED;
                 log.Error(TranslateXml.GetValue("UDS_SendSensorInfoOverCan_Failed"));       // **LOG**
                 myProjectHandler.MyMainWindow.ShowMessageBox(TranslateXml.GetValue("UDS_SendSensorInfoOverCan_Failed"), TranslateXml.GetValue("GUI_error"), MessageBoxButton.OK, MessageBoxImage.Error);
             }
@@ -619,6 +620,10 @@ namespace ACG_Tool.Model
                 log.Warn(TranslateXml.GetValue("UDS_FirmwareUpdate_Failed"));
                 myProjectHandler.MyMainWindow.ShowMessageBox(TranslateXml.GetValue("UDS_FirmwareUpdate_Failed"), TranslateXml.GetValue("GUI_mode_online"), MessageBoxButton.OK, MessageBoxImage.Warning);
                 status = Status.FAILED;
+                if (isBaudrateSwitchNeeded)
+                {
+                    myCommHandler.SetBaudrate(baudrateBeforeUpdate);
+                }
             }
             finally
             {
@@ -930,6 +935,7 @@ namespace ACG_Tool.Model
                 switch (number)
                 {
                     case(ushort)0xF194:
+                        dataLength = 6;
                         byte[] softwareVersion = new byte[3],
                                hardwareVersion = new byte[3];
                         Array.Copy(message, messagePosition + 2, softwareVersion, 0, 3);

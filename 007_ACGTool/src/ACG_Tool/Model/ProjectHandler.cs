@@ -281,11 +281,12 @@ namespace ACG_Tool.Model
                     this.CurrentStatus = ConnectionStatus.ONLINE;
                     log.Info(Localization.TranslateXml.GetValue("GUI_mode_online"));
 
-                    // A loop thread is started only when no earlier one is still alive. The flag
-                    // must be true before Start so the loop's while condition holds on entry.
+                    // A loop thread is started only when no earlier one is still alive; an earlier
+                    // one that is still busy goes on looping. The flag must be true before Start so
+                    // the loop's while condition holds on entry.
+                    this.isConnectionLoopActive = true;
                     if (this.CommThread.IsAlive == false)
                     {
-                        this.isConnectionLoopActive = true;
                         this.CommThread = new Thread(this.ConnectionLoop);
                         CommThread.CurrentCulture = Thread.CurrentThread.CurrentCulture;
                         CommThread.CurrentUICulture = Thread.CurrentThread.CurrentUICulture;
@@ -465,8 +466,8 @@ namespace ACG_Tool.Model
                 switch (this.currentState)
                 {
                     case CommStates.COMM_NOT_CONNECTED:
-                        /* Try to connect with the interface */
-                        if (this.MyCommHandler.Connect() == CommHandler.Status.SUCCESS)
+                        /* Try to connect with the interface; a switch to offline meanwhile counts as failed */
+                        if (this.MyCommHandler.Connect() == CommHandler.Status.SUCCESS && this.isConnectionLoopActive)
                         {
                             /* Interface connection established, switch gui to online */
                             this.MyGaugeViewModel.OnlineOfflineButtonContent = Localization.TranslateXml.GetValue("GUI_action_disconnect");
@@ -489,8 +490,8 @@ namespace ACG_Tool.Model
                             this.MyGaugeViewModel.ConnectionStatusTextBlockImage = "../Resources/Images/offline_bg.png";
                             this.MyGaugeViewModel.StatusBarTrafficLight = GaugeViewModel.TrafficLightRed;
                             this.MyGaugeViewModel.StatusBarText = Localization.TranslateXml.GetValue("GUI_offline");
-                            // After a failed Connect the interface is disconnected here and again
-                            // in the CONNECTION_FAILED pass.
+                            // After a failed Connect the interface is disconnected here and, while the
+                            // loop is still active, again in the CONNECTION_FAILED pass.
                             this.MyCommHandler.Disconnect();
                             this.currentState = CommStates.COMM_CONNECTION_FAILED;
                         }

@@ -142,7 +142,7 @@ namespace ACG_Tool.Model
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
             message.Sid = UDS.UDS.SID.RoutineControl;
             byte[] routineIdentifier = new byte[2] { 0xFF, 0x00 };
-            byte addressLength = (byte)((startAddress.Length << 4) + length.Length);
+            byte addressLength = (byte)((length.Length << 4) + startAddress.Length);
             List<byte> parameters = new List<byte>();
             parameters.Add(0x01);
             parameters.AddRange(routineIdentifier);
@@ -211,7 +211,7 @@ namespace ACG_Tool.Model
             message.Sid = UDS.UDS.SID.RequestDownload;
             List<byte> parameters = new List<byte>();
             parameters.Add(0x00);
-            parameters.Add((byte)((startAddress.Length << 4) +length.Length));
+            parameters.Add((byte)((length.Length << 4) +startAddress.Length));
             parameters.AddRange(startAddress);
             parameters.AddRange(length);
             message.Parameters = parameters.ToArray();
@@ -560,7 +560,7 @@ namespace ACG_Tool.Model
                     if (result != CSharpKeyWrapper.CSharpKeyWrapper.VKeyGenResultEx.VKeyGenResultEx_Ok)
                     {
                         log.Info(TranslateXml.GetValue("UDS_KeyGenerationFailed"));
-                        log.Info("Seed: " + seed.ToString());
+                        log.Info("Seed: " + BitConverter.ToString(seed));
                         log.Info("GenerateKeyEx() result: " + result.ToString());
                     }
                     break;

@@ -91,9 +91,10 @@ namespace ACG_Tool.Model
                     zip.CompressionLevel = Ionic.Zlib.CompressionLevel.BestCompression;
                     // An empty directory path stores the entry at the archive root under the name
                     // database.xml, which is exactly the key GetGaugeFromXml looks up. The
+                    // encryption applies to entries added after it is set, so it comes first; the
                     // password is set on that single entry.
-                    zip.AddFile(folderPath + TempFilename, string.Empty).Password = ZipPassword;
                     zip.Encryption = EncryptionAlgorithm.WinZipAes256;
+                    zip.AddFile(folderPath + TempFilename, string.Empty).Password = ZipPassword;
                     zip.Save(filename);
                 }
 

@@ -133,6 +133,7 @@ namespace ACG_Tool.Wrapper
             {
                 handler(this, new PropertyChangedEventArgs(propertyName));
             }
+            base.OnPropertyChanged(propertyName);
         }
     }
 }

@@ -173,6 +173,7 @@ namespace ACG_Tool.Wrapper
             {
                 handler(this, new PropertyChangedEventArgs(propertyName));
             }
+            base.OnPropertyChanged(propertyName);
         }
     }
 }
