@@ -97,7 +97,7 @@ namespace GarvoFen
         /// <param name="oldVersion">The old version.</param>
         public bool ContainsOldSoftwareVersion(NewFirmwareInfo newFirmware, string oldVersion)
         {
-            bool oldVersionFin = false;
+            bool oldVersionFound = false;
 
             // A null firmware, such as one with no match for the device type, yields false instead
             // of throwing.
@@ -108,13 +108,13 @@ namespace GarvoFen
                     // Uses exact, case-sensitive equality, so "1.2" does not match "1.20".
                     if (item == oldVersion)
                     {
-                        oldVersionFin = true;
+                        oldVersionFound = true;
                         break;
                     }
                 }
             }
 
-            return oldVersionFin;
+            return oldVersionFound;
         }
 
         /// <summary>
@@ -146,7 +146,7 @@ namespace GarvoFen
                 char[] sourceValue = source.ToCharArray(4, (count * 2));
 
                 int byteCount = 0;
-                int byteArray = 0;
+                int byteIndex = 0;
 
 
                 foreach (char item in sourceValue)
@@ -158,10 +158,10 @@ namespace GarvoFen
                     // next index before strTmp is reset for the next pair.
                     if (byteCount == 2)
                     {
-                        value[byteArray] = byte.Parse(strTmp, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        value[byteIndex] = byte.Parse(strTmp, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
 
                         byteCount = 0;
-                        byteArray++;
+                        byteIndex++;
                         strTmp = String.Empty;
                     }
                 }
@@ -216,7 +216,6 @@ namespace GarvoFen
                 // Each pair of hex characters becomes one byte, and an odd final character is
                 // ignored. For example, "0A0B1" gives {0x0A, 0x0B}.
                 value = new byte[source.Length / 2];
-                string tmp;
 
                 for (int i = 0; i < value.Length; i++)
                 {
@@ -224,8 +223,7 @@ namespace GarvoFen
                     // decode.
                     try
                     {
-                        tmp = source.Substring(i * 2, 2);
-                        value[i] = byte.Parse(tmp, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        value[i] = byte.Parse(source.Substring(i * 2, 2), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                     }
                     catch (FormatException)
                     {
@@ -306,13 +304,13 @@ namespace GarvoFen
         private List<NewFirmwareInfo> ExtractFirmwareInfoFromXml(string filePath)
         {
             XmlSerializer deserializer = new XmlSerializer(typeof(List<NewFirmwareInfo>));
-            FileStream xmlDict = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+            FileStream xmlStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
             List<NewFirmwareInfo> xmlContent = null;
 
             try
             {
-                xmlContent = (List<NewFirmwareInfo>)deserializer.Deserialize(xmlDict);
+                xmlContent = (List<NewFirmwareInfo>)deserializer.Deserialize(xmlStream);
 
                 // Validation is all-or-nothing: one entry without a new version, a flash file name
                 // or an old firmware version rejects the whole list.
@@ -335,7 +333,7 @@ namespace GarvoFen
                     }
                 }
 
-                xmlDict.Close();
+                xmlStream.Close();
             }
             catch (Exception e)
             {
@@ -343,7 +341,7 @@ namespace GarvoFen
                 // delete the file; validation failures are logged twice, first with the specific
                 // message and then with this one.
                 log.Error(TranslateXml.GetValue("FirmwareUpdate_ExtractXml_InterpretXmlFailed"));
-                xmlDict.Close();
+                xmlStream.Close();
                 throw e;
             }
 

@@ -88,7 +88,7 @@ namespace GarvoFen
             {
                 // Starting position of CheckSum is Address plus length of Address (sum)
                 recordedCheckSum = Convert.ToByte(currentLine.Substring
-                    (SRECORD_ADDRESS_OFFSET + sRecord_Address_Length[currentSRecord.Type], 2), 16);
+                    (SRECORD_ADDRESS_OFFSET + sRecord_Address_Length[currentSRecord.Type], CHECKSUM_LENGTH), 16);
             }
             return currentSRecord.CheckSum == recordedCheckSum;
         }
@@ -100,23 +100,23 @@ namespace GarvoFen
         /// <returns>List of S-Records</returns>
         public List<SRecordModel> MHXBinaryReader(string filePath)
         {
-            string fileStream = ReadSRecordBinaryToString(filePath);
+            string fileContent = ReadSRecordBinaryToString(filePath);
             List<SRecordModel> result = new List<SRecordModel>();
             try
             {
-                if (!String.IsNullOrEmpty(fileStream))
+                if (!String.IsNullOrEmpty(fileContent))
                 {
-                    string[] lines = fileStream.Split(Environment.NewLine.ToCharArray()).Where(line => line.Length > 0).ToArray();
+                    string[] lines = fileContent.Split(Environment.NewLine.ToCharArray()).Where(line => line.Length > 0).ToArray();
                     foreach (string line in lines)
                     {
                         SRecordModel sRecord = new SRecordModel();
-                        if (line[0] != 'S')
+                        if (line[START_CODE_OFFSET] != SRECORD_START_CODE)
                         {
                             return null;
                         }
-                        sRecord.Type = Convert.ToInt32(line.Substring(1, 1), 16);
-                        sRecord.Address = Convert.ToUInt32(line.Substring(4, sRecord_Address_Length[sRecord.Type]), 16);
-                        sRecord.DataLength = Convert.ToInt32(line.Substring(2, 2), 16);
+                        sRecord.Type = Convert.ToInt32(line.Substring(SRECORD_TYPE_OFFSET, SRECORD_TYPE_LENGTH), 16);
+                        sRecord.Address = Convert.ToUInt32(line.Substring(SRECORD_ADDRESS_OFFSET, sRecord_Address_Length[sRecord.Type]), 16);
+                        sRecord.DataLength = Convert.ToInt32(line.Substring(BYTE_COUNT_OFFSET, BYTE_COUNT_LENGTH), 16);
                         if (SRECORD_TYPE_S0 == sRecord.Type || SRECORD_TYPE_S1 == sRecord.Type || SRECORD_TYPE_S2 == sRecord.Type || SRECORD_TYPE_S3 == sRecord.Type)
                         {
                             sRecord.Data = new byte[sRecord.DataCount];
@@ -228,7 +228,7 @@ namespace GarvoFen
                 }
                 using (StreamReader reader = new StreamReader(new FileStream(filePath, FileMode.Open, FileAccess.Read)))
                 {
-                    result = reader.ReadToEnd().ToString();
+                    result = reader.ReadToEnd();
                 }
             }
             catch (Exception ex)
