@@ -154,11 +154,11 @@ namespace ACGTool.Tests
         [Fact]
         public void ProductNumberGivesVariantAndType()
         {
-            Assert.Equal(GaugeVariant.Fuel_Gauge, GaugeExtensions.getGaugeTypeFromProductNumber("A2C38335500"));
+            Assert.Equal(GaugeVariant.Fuel_Gauge, GaugeExtensions.getGaugeVariantFromProductNumber("A2C38335500"));
             Assert.Equal(GaugeVariant.Fuel_Gauge, NewGauge().getGaugeVariant());
             Assert.Equal(GaugeType.Tank_level, GaugeVariant.Fuel_Gauge.GetGaugeType());
-            Assert.Equal(GaugeType.Tachometer, GaugeExtensions.getGaugeTypeFromProductNumber("A2C38328000").GetGaugeType());
-            Assert.Equal(GaugeVariant.Not_Used, GaugeExtensions.getGaugeTypeFromProductNumber("A2C00000000"));
+            Assert.Equal(GaugeType.Tachometer, GaugeExtensions.getGaugeVariantFromProductNumber("A2C38328000").GetGaugeType());
+            Assert.Equal(GaugeVariant.Not_Used, GaugeExtensions.getGaugeVariantFromProductNumber("A2C00000000"));
             Assert.Equal(GaugeType.Unknown, GaugeVariant.Not_Used.GetGaugeType());
         }
 

@@ -523,29 +523,28 @@ namespace GarroNix.Helper
         public static Status SetGaugeInfo(this GarroNix.XML.Gauge target, List<Data> dataList)
         {
             Status result = Status.SUCCESS;
-            Status help = Status.SUCCESS;
+            Status itemStatus = Status.SUCCESS;
             foreach (Data param in dataList)
             {
-                GarroNix.XML.GuiElement guiElement = new GarroNix.XML.GuiElement();
-                guiElement = target.GetGuiElementFromId(param.Id);
+                GarroNix.XML.GuiElement guiElement = target.GetGuiElementFromId(param.Id);
                 if (guiElement == null)
                 {
-                    help = Status.FAILED;
+                    itemStatus = Status.FAILED;
                 }
                 else if (guiElement.SingleItem != null)
                 {
-                    help = guiElement.setSingleItemValue(param.Value);
+                    itemStatus = guiElement.setSingleItemValue(param.Value);
 
                 }
                 else if (guiElement.ComboList != null)
                 {
-                    help = guiElement.setComboListValue(param.Value);
+                    itemStatus = guiElement.setComboListValue(param.Value);
                 }
                 else
                 {
-                    help = guiElement.setPicturePathValue(param.Value);
+                    itemStatus = guiElement.setPicturePathValue(param.Value);
                 }
-                if (help == Status.FAILED)
+                if (itemStatus == Status.FAILED)
                 {
                     Log.Write(Localization.TranslateXml.GetValue("XML_SetSensorInfoFailed"), LogConfig.CAT_CTRL, Log.LogLevel.Error);
                     result = Status.FAILED;
@@ -721,10 +720,7 @@ namespace GarroNix.Helper
         /// <returns>The gauge variant</returns>
         public static GaugeVariant getGaugeVariant(this GarroNix.XML.Gauge target)
         {
-            int result = 0;
-            GaugeVariant result1 = getGaugeTypeFromProductNumber(target.GeneralInfo.GaugeName);
-            result = (ushort)result1;
-            return (GaugeVariant)((ushort)result);
+            return getGaugeVariantFromProductNumber(target.GeneralInfo.GaugeName);
         }
 
         /// <summary>
@@ -732,7 +728,7 @@ namespace GarroNix.Helper
         /// </summary>
         /// <param name="productNumber">The product number</param>
         /// <returns>The gauge variant</returns>
-        public static GaugeVariant getGaugeTypeFromProductNumber(string productNumber)
+        public static GaugeVariant getGaugeVariantFromProductNumber(string productNumber)
         {
             GaugeVariant result = GaugeVariant.Not_Used;
 
@@ -965,7 +961,7 @@ namespace GarroNix.Helper
                         break;
 
                     case GarroNix.XML.ValueEnum.Bool:
-                        result = new byte[1] { ((bool)item.ItemValue.BoolValue                      ? (byte)1 : (byte)0) };
+                        result = new byte[1] { (item.ItemValue.BoolValue ? (byte)1 : (byte)0) };
                         break;
 
                     case GarroNix.XML.ValueEnum.ByteArray:
@@ -986,7 +982,7 @@ namespace GarroNix.Helper
                         result = null;
                         break;
                 }
-                if (!((bool)item.ItemValue.LittleEndian))
+                if (!item.ItemValue.LittleEndian)
                 {
                     System.Array.Reverse(result);
                 }
@@ -1057,7 +1053,7 @@ namespace GarroNix.Helper
                                 break;
 
                             case GarroNix.XML.ValueEnum.Bool:
-                                result = new byte[1] { ((bool)comboList_AvailableValues.Value.BoolValue                         ? (byte)1 : (byte)0) };
+                                result = new byte[1] { (comboList_AvailableValues.Value.BoolValue ? (byte)1 : (byte)0) };
                                 break;
 
                             case GarroNix.XML.ValueEnum.ByteArray:
@@ -1143,7 +1139,7 @@ namespace GarroNix.Helper
                         break;
 
                     case GarroNix.XML.ValueEnum.Bool:
-                        item.SingleItem.ItemValue.BoolValue = (((value[0] == 0x00) ? (byte)0 : (byte)1) == (byte)1) ? true : false;
+                        item.SingleItem.ItemValue.BoolValue = value[0] != 0x00;
                         break;
 
                     case GarroNix.XML.ValueEnum.ByteArray:
@@ -1332,7 +1328,7 @@ namespace GarroNix.Helper
         public static Status HasItemValueBeenChanged(this GarroNix.XML.Gauge gauge, int Uid, string Value, ref bool answer)
         {
             Status error = Status.SUCCESS;
-            string TemporaryString = null;
+            string currentValue = null;
             GarroNix.XML.GuiElement guiElement = gauge.GetGuiElementFromId(Uid);
             if (guiElement == null)
             {
@@ -1346,70 +1342,70 @@ namespace GarroNix.Helper
                     switch (guiElement.GetValueType())
                     {
                         case GarroNix.XML.ValueEnum.Bool:
-                            TemporaryString = guiElement.SingleItem.ItemValue.BoolValue.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.BoolValue.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.Int8:
-                            TemporaryString = guiElement.SingleItem.ItemValue.Int8Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.Int8Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt8:
-                            TemporaryString = guiElement.SingleItem.ItemValue.UInt8Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.UInt8Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.Int16:
-                            TemporaryString = guiElement.SingleItem.ItemValue.Int16Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.Int16Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt16:
-                            TemporaryString = guiElement.SingleItem.ItemValue.UInt16Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.UInt16Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.Int32:
-                            TemporaryString = guiElement.SingleItem.ItemValue.Int32Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.Int32Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt32:
-                            TemporaryString = guiElement.SingleItem.ItemValue.UInt32Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.UInt32Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.Int64:
-                            TemporaryString = guiElement.SingleItem.ItemValue.Int64Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.Int64Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.UInt64:
-                            TemporaryString = guiElement.SingleItem.ItemValue.UInt64Value.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.UInt64Value.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.Double:
-                            TemporaryString = guiElement.SingleItem.ItemValue.DoubleValue.ToString();
+                            currentValue = guiElement.SingleItem.ItemValue.DoubleValue.ToString();
                             break;
 
                         case GarroNix.XML.ValueEnum.String:
-                            TemporaryString = guiElement.SingleItem.ItemValue.StringValue;
+                            currentValue = guiElement.SingleItem.ItemValue.StringValue;
                             break;
 
                         default:
-                            TemporaryString = "_#*x";
+                            currentValue = "_#*x";
                             error = Status.FAILED;
                             break;
                     }
                     string op = guiElement.SingleItem.ItemValue.OperationGaugeGUI;
                     if (op != null && op != String.Empty)
                     {
-                        TemporaryString = Tools.Calculator.Calculate(op, Convert.ToDouble(TemporaryString)).ToString();
+                        currentValue = Tools.Calculator.Calculate(op, Convert.ToDouble(currentValue)).ToString();
                     }
                 }
                 else if (guiElement.ComboList != null)
                 {
-                    TemporaryString = guiElement.ComboList.SelectedValue;
+                    currentValue = guiElement.ComboList.SelectedValue;
                 }
                 else
                 {
-                    TemporaryString = guiElement.PicturePath.ItemValue.StringValue;
+                    currentValue = guiElement.PicturePath.ItemValue.StringValue;
                 }
 
-                answer = (Value.Equals(TemporaryString) ? false : true);
+                answer = !Value.Equals(currentValue);
             }
             catch
             {
@@ -1478,7 +1474,7 @@ namespace GarroNix.Helper
             Status result = Status.SUCCESS;
             GarroNix.XML.GuiElement guiElement;
             GarroNix.XML.ValueEnum valueType;
-            bool testValueHelp = false;
+            bool isValueOfType = false;
             bool convertable = false;
             guiElement = gauge.GetGuiElementFromId(Uid);
             bool outputbool = false;
@@ -1491,73 +1487,73 @@ namespace GarroNix.Helper
             long outputlong = 0;
             ulong outputulong = 0;
             double outputDouble = 0;
-            double doubleSlider;
-            convertable = double.TryParse(value, out doubleSlider);
+            double numericValue;
+            convertable = double.TryParse(value, out numericValue);
             if ((guiElement != null) && convertable)
             {
                 valueType = guiElement.GetValueType();
                 switch (valueType)
                 {
                     case GarroNix.XML.ValueEnum.Bool:
-                        testValueHelp = bool.TryParse(value, out outputbool);
+                        isValueOfType = bool.TryParse(value, out outputbool);
                         break;
 
                     case GarroNix.XML.ValueEnum.Int8:
-                        testValueHelp = sbyte.TryParse(value, out outputSByte);
+                        isValueOfType = sbyte.TryParse(value, out outputSByte);
                         break;
 
                     case GarroNix.XML.ValueEnum.UInt8:
-                        testValueHelp = byte.TryParse(value, out outputByte);
+                        isValueOfType = byte.TryParse(value, out outputByte);
                         break;
 
                     case GarroNix.XML.ValueEnum.Int16:
-                        testValueHelp = short.TryParse(value, out outputshort);
+                        isValueOfType = short.TryParse(value, out outputshort);
                         break;
 
                     case GarroNix.XML.ValueEnum.UInt16:
-                        testValueHelp = ushort.TryParse(value, out outputushort);
+                        isValueOfType = ushort.TryParse(value, out outputushort);
                         break;
 
                     case GarroNix.XML.ValueEnum.Int32:
-                        testValueHelp = int.TryParse(value, out outputInt);
+                        isValueOfType = int.TryParse(value, out outputInt);
                         break;
 
                     case GarroNix.XML.ValueEnum.UInt32:
-                        testValueHelp = uint.TryParse(value, out outputuInt);
+                        isValueOfType = uint.TryParse(value, out outputuInt);
                         break;
 
                     case GarroNix.XML.ValueEnum.Int64:
-                        testValueHelp = long.TryParse(value, out outputlong);
+                        isValueOfType = long.TryParse(value, out outputlong);
                         break;
 
                     case GarroNix.XML.ValueEnum.UInt64:
-                        testValueHelp = ulong.TryParse(value, out outputulong);
+                        isValueOfType = ulong.TryParse(value, out outputulong);
                         break;
 
                     case GarroNix.XML.ValueEnum.Double:
-                        testValueHelp = double.TryParse(value, out outputDouble);
+                        isValueOfType = double.TryParse(value, out outputDouble);
                         break;
 
                     case GarroNix.XML.ValueEnum.String:
-                        testValueHelp = true;
+                        isValueOfType = true;
                         break;
 
                     case GarroNix.XML.ValueEnum.Not_Used:
-                        testValueHelp = false;
+                        isValueOfType = false;
                         break;
 
                     default:
-                        testValueHelp = false;
+                        isValueOfType = false;
                         break;
                 }
                 if (value.Contains(","))
                 {
-                    testValueHelp = false;
+                    isValueOfType = false;
                 }
             }
-            if (testValueHelp)
+            if (isValueOfType)
             {
-                if ((doubleSlider <= (double)guiElement.SingleItem.ItemValue.MaxValue) && (doubleSlider >= (double)guiElement.SingleItem.ItemValue.MinValue))
+                if ((numericValue <= guiElement.SingleItem.ItemValue.MaxValue) && (numericValue >= guiElement.SingleItem.ItemValue.MinValue))
                 {
                     result = Status.SUCCESS;
                 }
