@@ -33,7 +33,7 @@ namespace Can.Vector
 		/// VectorDriver instances. A second instance's Initialize overwrites the values the first
 		/// one stored.
 		/// </summary>
-		static XLDriver CANDemo = new XLDriver();
+		static XLDriver xlDriver = new XLDriver();
 		static string appName = "myVectorAppli";
 		static XLClass.xl_driver_config driverConfig = new vxlapi_NET.XLClass.xl_driver_config();
 		static vxlapi_NET.XLDefine.XL_HardwareType hwType = vxlapi_NET.XLDefine.XL_HardwareType.XL_HWTYPE_NONE;
@@ -70,18 +70,18 @@ namespace Can.Vector
 		public override CanStatus Initialize(CanBaudrate baudrate)
 		{
 			CanStatus status = CanStatus.CAN_STATUS_SUCCESS;
-			XLDefine.XL_Status XLstatus1 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus2 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus3 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus4 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus5 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus6 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status openDriverStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status applConfigStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status openPortStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status activateStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status bitrateStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status outputStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 
 			// Every step below runs even if an earlier one failed. Only the six captured statuses
 			// decide the result at the end.
-			XLstatus1 = CANDemo.XL_OpenDriver();
+			openDriverStatus = xlDriver.XL_OpenDriver();
 			XLClass.xl_driver_config driverConfig = new vxlapi_NET.XLClass.xl_driver_config();
-			CANDemo.XL_GetDriverConfig(ref driverConfig);
+			xlDriver.XL_GetDriverConfig(ref driverConfig);
 
 			// Select the first connected CAN interface
 			for (int i = 0; i < driverConfig.channelCount; i++)
@@ -101,32 +101,32 @@ namespace Can.Vector
 
 			// Registers the chosen hardware channel under appName and appChannel so the library
 			// can resolve it for this application.
-			XLstatus2 = CANDemo.XL_SetApplConfig(appName, appChannel, hwType, hwIndex, hwChannel, busType);
+			applConfigStatus = xlDriver.XL_SetApplConfig(appName, appChannel, hwType, hwIndex, hwChannel, busType);
 
 			// The mask selects the chosen channel and identifies it in every later port call.
-			accessMask = CANDemo.XL_GetChannelMask(hwType, (int)hwIndex, (int)hwChannel);
+			accessMask = xlDriver.XL_GetChannelMask(hwType, (int)hwIndex, (int)hwChannel);
 			permissionMask = accessMask;
 
 			// permissionMask is passed by ref, so the bitrate and output calls below use the mask
 			// as OpenPort leaves it. 1024 sizes the port's receive queue. portHandle is written
 			// here and used by every other method until Uninitialize closes it.
-			XLstatus3 = CANDemo.XL_OpenPort(ref portHandle, appName, accessMask, ref permissionMask, 1024, vxlapi_NET.XLDefine.XL_InterfaceVersion.XL_INTERFACE_VERSION_V3, vxlapi_NET.XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN);
+			openPortStatus = xlDriver.XL_OpenPort(ref portHandle, appName, accessMask, ref permissionMask, 1024, vxlapi_NET.XLDefine.XL_InterfaceVersion.XL_INTERFACE_VERSION_V3, vxlapi_NET.XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN);
 
 			// Setup channels
-			XLstatus5 = CANDemo.XL_CanSetChannelBitrate(portHandle, permissionMask, GetBaudrateValue(baudrate));
+			bitrateStatus = xlDriver.XL_CanSetChannelBitrate(portHandle, permissionMask, GetBaudrateValue(baudrate));
 			// Normal output mode, as opposed to silent mode, lets the channel send and acknowledge
 			// frames on the bus.
-			XLstatus6 = CANDemo.XL_CanSetChannelOutput(portHandle, permissionMask, XLDefine.XL_OutputMode.XL_OUTPUT_MODE_NORMAL);
+			outputStatus = xlDriver.XL_CanSetChannelOutput(portHandle, permissionMask, XLDefine.XL_OutputMode.XL_OUTPUT_MODE_NORMAL);
 
 			// Activate channel
-			XLstatus4 = CANDemo.XL_ActivateChannel(portHandle, accessMask, XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN, XLDefine.XL_AC_Flags.XL_ACTIVATE_NONE);
+			activateStatus = xlDriver.XL_ActivateChannel(portHandle, accessMask, XLDefine.XL_BusTypes.XL_BUS_TYPE_CAN, XLDefine.XL_AC_Flags.XL_ACTIVATE_NONE);
 
-			if (XLstatus1 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus2 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus3 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus4 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus5 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus6 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
+			if (openDriverStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   applConfigStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   openPortStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   activateStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   bitrateStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   outputStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				log.Error(Resources.Strings.Msg_VECTORInitializeFailed_Text + ", baudrate: " + baudrate.ToString());
 				status = CanStatus.CAN_STATUS_FAILED;
@@ -147,20 +147,20 @@ namespace Can.Vector
 		public override CanStatus Uninitialize()
 		{
 			CanStatus status = CanStatus.CAN_STATUS_SUCCESS;
-			XLDefine.XL_Status XLstatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus2 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
-			XLDefine.XL_Status XLstatus3 = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status closePortStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status closeDriverStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status deactivateStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 
 			// Tears down in the reverse order of Initialize: deactivate the channel, close the
 			// port, then close the driver. All three calls run, and a failure in any of them makes
 			// the result FAILED.
-			XLstatus3 = CANDemo.XL_DeactivateChannel(portHandle, accessMask);
-			XLstatus = CANDemo.XL_ClosePort(portHandle);
-			XLstatus2 = CANDemo.XL_CloseDriver();
+			deactivateStatus = xlDriver.XL_DeactivateChannel(portHandle, accessMask);
+			closePortStatus = xlDriver.XL_ClosePort(portHandle);
+			closeDriverStatus = xlDriver.XL_CloseDriver();
 
-			if (XLstatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus2 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
-			   XLstatus3 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
+			if (closePortStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   closeDriverStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS ||
+			   deactivateStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				log.Error(Resources.Strings.Msg_VECTORUninitializeFailed_Text);
 				status = CanStatus.CAN_STATUS_FAILED;
@@ -184,14 +184,14 @@ namespace Can.Vector
 		public override CanStatus SetFilter(UInt32 filterIdStart, UInt32 filterIdEnd, CanMode mode)
 		{
 			CanStatus status = CanStatus.CAN_STATUS_SUCCESS;
-			XLDefine.XL_Status XLstatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
+			XLDefine.XL_Status addRangeStatus = vxlapi_NET.XLDefine.XL_Status.XL_ERROR;
 
 			// standard = 0x7FF (0 ~ 2047) ... no need for changing
 			//extended = 0x1FFFFFFF (0 ~ 536870911) or 29 bits count +1
-			XLDefine.XL_Status xlstatus2 = CANDemo.XL_CanRemoveAcceptanceRange(portHandle, accessMask, 0x00000000, 0x3FFFFFFF);
-			XLstatus = CANDemo.XL_CanAddAcceptanceRange(portHandle, accessMask, filterIdStart, filterIdEnd);
+			XLDefine.XL_Status removeRangeStatus = xlDriver.XL_CanRemoveAcceptanceRange(portHandle, accessMask, 0x00000000, 0x3FFFFFFF);
+			addRangeStatus = xlDriver.XL_CanAddAcceptanceRange(portHandle, accessMask, filterIdStart, filterIdEnd);
 
-			if (xlstatus2 != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS || XLstatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
+			if (removeRangeStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS || addRangeStatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				log.Error(Resources.Strings.Msg_VECTORSetFilterFailed_Text);
 				status = CanStatus.CAN_STATUS_FAILED;
@@ -225,7 +225,7 @@ namespace Can.Vector
 
 			// Takes one event from the port's queue; an empty queue returns XL_ERR_QUEUE_IS_EMPTY,
 			// which is handled further down.
-			XLstatus = CANDemo.XL_Receive(portHandle, ref xlEvent);
+			XLstatus = xlDriver.XL_Receive(portHandle, ref xlEvent);
 			if (XLstatus == vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				// Events with any other tag, error frames and remote frames leave status at ERROR
@@ -331,12 +331,11 @@ namespace Can.Vector
 
 			// myId already holds this ID by the time the frame is transmitted, so it is kept even
 			// if the transmit fails.
-			XLstatus = CANDemo.XL_CanTransmit(portHandle, accessMask, xlEvent);
+			XLstatus = xlDriver.XL_CanTransmit(portHandle, accessMask, xlEvent);
 
 			if (XLstatus != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
-				string str = Resources.Strings.Msg_VECTORWriteFailed_Text + " XL_Status = " + XLstatus.ToString();
-				log.Error(str);
+				log.Error(Resources.Strings.Msg_VECTORWriteFailed_Text + " XL_Status = " + XLstatus.ToString());
 				status = CanStatus.CAN_STATUS_FAILED;
 			}
 			else
@@ -361,7 +360,7 @@ namespace Can.Vector
 
 			// Discards every event waiting in the port's receive queue. SetFilter calls this after
 			// changing the acceptance range.
-			if (CANDemo.XL_FlushReceiveQueue(portHandle) != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
+			if (xlDriver.XL_FlushReceiveQueue(portHandle) != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				log.Error(Resources.Strings.Msg_VECTORClearFailed_Text);
 				status = CanStatus.CAN_STATUS_FAILED;
@@ -389,7 +388,7 @@ namespace Can.Vector
 			// Reads a fresh driver configuration and checks the channel at channelIndex, which
 			// Initialize set and which is 0 before any Initialize. The channel must also have a
 			// nonzero connectedBusType. HardwareType is written only on success.
-			XLDefine.XL_Status result = CANDemo.XL_GetDriverConfig(ref driverConfig);
+			XLDefine.XL_Status result = xlDriver.XL_GetDriverConfig(ref driverConfig);
 
 			if (result != vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
@@ -426,12 +425,12 @@ namespace Can.Vector
 
 			// A successful XL_OpenDriver is taken to mean the Vector driver is installed; any
 			// other status reports failure. The driver opened for the check is closed again.
-			result = CANDemo.XL_OpenDriver();
+			result = xlDriver.XL_OpenDriver();
 
 			if (result == vxlapi_NET.XLDefine.XL_Status.XL_SUCCESS)
 			{
 				status = CanStatus.CAN_STATUS_SUCCESS;
-				CANDemo.XL_CloseDriver();
+				xlDriver.XL_CloseDriver();
 			}
 			return status;
 		}
