@@ -9,7 +9,7 @@ namespace ImageHelper
     public class BMPImage
     {
         private string m_FilePath = String.Empty;
-        private MemoryStream m_MS = new MemoryStream();
+        private MemoryStream m_FileContent = new MemoryStream();
         private const int LOGO_WIDTH = 132;
         private const int LOGO_HEIGHT = 43;
         private List<Row> _rowList = new List<Row>();
@@ -19,7 +19,7 @@ namespace ImageHelper
         /// <summary>
         /// 0x42("B"), 0x4D("M")
         /// </summary>
-        public byte[] BMstring1
+        public byte[] BMstring
         {
             get { return m_BMstring; } 
         }
@@ -53,7 +53,7 @@ namespace ImageHelper
         }
 
         private byte[] m_bWidth;
-        public byte[] BWith
+        public byte[] BWidth
         {
             get { return m_bWidth; }
         }
@@ -132,7 +132,7 @@ namespace ImageHelper
             m_FilePath = ImagePath;
 
             openFile();
-            devideFileData();
+            divideFileData();
             checkHeight(AllowedWidth, AllowedHeight);
             calculateRowLength(BitConverter.ToInt32(m_bWidth, 0));
             buildRowList();
@@ -163,7 +163,7 @@ namespace ImageHelper
             {
 
                 FileStream fs = new FileStream(m_FilePath, FileMode.Open, FileAccess.Read);
-                fs.CopyTo(m_MS);
+                fs.CopyTo(m_FileContent);
                 fs.Close();
 
             }
@@ -208,7 +208,7 @@ namespace ImageHelper
             byte DataByte = 0;
             for (int i = 0; i < RowsToFetchAtOnce; i++)
             {
-                for (int j = o.StartX; j < o.StartX + o.ObjectWith; j++)
+                for (int j = o.StartX; j < o.StartX + o.ObjectWidth; j++)
                 {
                     IterationForWidth = i * 8;
                     for (int p = 0; p < 8; p++)
@@ -236,12 +236,11 @@ namespace ImageHelper
         /// <summary>
         /// Divides the file data into the header defined data
         /// </summary>
-        private void devideFileData()
+        private void divideFileData()
         {
             int offset = 0;
             int len = 0;
-            byte[] _FileData = new byte[m_MS.Length];
-            _FileData = m_MS.ToArray();
+            byte[] _FileData = m_FileContent.ToArray();
    
             // 0x42("B"), 0x4D("M")
             m_BMstring = _FileData.Skip(0).Take(2).ToArray();
@@ -277,11 +276,10 @@ namespace ImageHelper
         /// </summary>
         private static byte ReverseAndInvert(byte b)
         {
-            int num1 = ((int)b >> 4 | ((int)b & 15) << 4);
-            int num2 = ((int)num1 & 204) >> 2 | ((int)num1 & 51) << 2;
-            int num3 = ((int)num2 & 170) >> 1 | ((int)num2 & 85) << 1;
-            int num4 = ~((int)num3);
-            return (byte)num4;
+            int nibblesSwapped = (b >> 4 | (b & 15) << 4);
+            int pairsSwapped = (nibblesSwapped & 204) >> 2 | (nibblesSwapped & 51) << 2;
+            int bitsReversed = (pairsSwapped & 170) >> 1 | (pairsSwapped & 85) << 1;
+            return (byte)~bitsReversed;
         }
 
         /// <summary>
@@ -292,8 +290,8 @@ namespace ImageHelper
             //check height not larger than 0x7FFFFFFF
             int iHeight = BitConverter.ToInt32(m_bHeight, 0);
             int iWidth = BitConverter.ToInt32(m_bWidth, 0);
-            bool bResult =  BitConverter.ToInt16(m_biBitCount, 0) == 1;//1 bit per pixel == black mono
-            if (!bResult)
+            bool isMonochrome =  BitConverter.ToInt16(m_biBitCount, 0) == 1;//1 bit per pixel == black mono
+            if (!isMonochrome)
                 throw new Exception(TranslateXml.GetValue("WelcomeLogo_WrongColor"));
             if (m_bHeight[3] < 0x80 || m_bWidth[3] < 0x80)
             {
@@ -331,7 +329,7 @@ namespace ImageHelper
                 objectHeight++;
         }
 
-        public int ObjectWith
+        public int ObjectWidth
         {
             get { return objectWidth; }
             set { objectWidth = value; }

@@ -27,9 +27,8 @@ namespace ImageHelper {
                 Logo = new BMPImage(filename, 132, 43);
                 status = Status.SUCCESS;
             } catch (Exception e) {
-                string text = (e.ToString());
-                log.Info(text);
-                MessageBox.Show((e.Message), (TranslateXml.GetValue("WelcomeLogo_WindowTitle")), MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                log.Info(e.ToString());
+                MessageBox.Show(e.Message, TranslateXml.GetValue("WelcomeLogo_WindowTitle"), MessageBoxButtons.OK, MessageBoxIcon.Hand);
             }
             return status;
         }
