@@ -55,23 +55,23 @@ namespace Localization
                 System.IO.Directory.CreateDirectory(tmpPath);
 
             System.Xml.XmlDocument XmlTranslated = new System.Xml.XmlDocument();
-            string filetmp = "localization.xml";
+            string xmlFileName = "localization.xml";
             try
             {
                 if (System.IO.File.Exists(tmpPath + filename))
                     System.IO.File.Delete(tmpPath + filename);
-                if (System.IO.File.Exists(tmpPath + filetmp))
-                    System.IO.File.Delete(tmpPath + filetmp);
+                if (System.IO.File.Exists(tmpPath + xmlFileName))
+                    System.IO.File.Delete(tmpPath + xmlFileName);
 
                 // Copy the file with the possibility to extract it
                 System.IO.File.Copy(path + filename, tmpPath + filename);
                 using (Ionic.Zip.ZipFile zip = Ionic.Zip.ZipFile.Read(tmpPath + filename))
                 {
-                    zip[filetmp].ExtractWithPassword(tmpPath, "<localization-archive-password>");
+                    zip[xmlFileName].ExtractWithPassword(tmpPath, "<localization-archive-password>");
                 }
 
-                XmlTranslated.Load(tmpPath + filetmp);
-                System.IO.File.Delete(tmpPath + filetmp);
+                XmlTranslated.Load(tmpPath + xmlFileName);
+                System.IO.File.Delete(tmpPath + xmlFileName);
                 System.IO.File.Delete(tmpPath + filename);
             }
             catch (System.Exception ex)
@@ -82,18 +82,18 @@ namespace Localization
         }
 
         /// <summary>
-        /// Trnaslation
+        /// Translation
         /// </summary>
         /// <returns></returns>
         public static string GetValue(string Key)
         {
-            string tmp = "-!-";
-            if (!TranslatedDictionary.TryGetValue(Key, out tmp))
+            string text = "-!-";
+            if (!TranslatedDictionary.TryGetValue(Key, out text))
             {
                 log.Warn(Localization.Resources.Strings.Localization_StringNotFound + Key);
-                tmp = "-!-";
+                text = "-!-";
             }
-            return tmp;
+            return text;
         }
     }
 }
