@@ -26,14 +26,14 @@ namespace com.peldeno.util.logging.config
                 System.IO.File.Delete(Log.LogFolder + "\\XML.log");
             };
 
-            FlatFileTraceListener FFTLog = new FlatFileTraceListener(Log.LogFolder + "\\Program.log", null, null, theFormat);
-            FlatFileTraceListener XMLLog = new FlatFileTraceListener(Log.LogFolder + "\\XML.log", null, null, theFormat);
+            FlatFileTraceListener programLog = new FlatFileTraceListener(Log.LogFolder + "\\Program.log", null, null, theFormat);
+            FlatFileTraceListener xmlLog = new FlatFileTraceListener(Log.LogFolder + "\\XML.log", null, null, theFormat);
 
             LoggingConfiguration config = new LoggingConfiguration();
 
-            config.AddLogSource(LogConfig.CAT_XML, SourceLevels.All, true).AddTraceListener(XMLLog);
-            config.AddLogSource(LogConfig.CAT_GUI, SourceLevels.All, true).AddTraceListener(FFTLog);
-            config.AddLogSource(LogConfig.CAT_CTRL, SourceLevels.All, true).AddTraceListener(FFTLog);
+            config.AddLogSource(LogConfig.CAT_XML, SourceLevels.All, true).AddTraceListener(xmlLog);
+            config.AddLogSource(LogConfig.CAT_GUI, SourceLevels.All, true).AddTraceListener(programLog);
+            config.AddLogSource(LogConfig.CAT_CTRL, SourceLevels.All, true).AddTraceListener(programLog);
 
 
 
