@@ -439,19 +439,19 @@ namespace UDS
         // A value cast from an undefined byte, e.g. (SessionType)0x05, also lands here and is sent
         // as 0x01.
         default:
-          parameters.Add(0x01);
+          parameters.Add((byte)SessionType.DefaultSession);
           break;
         case SessionType.ProgrammingSession:
-          parameters.Add(0x02);
+          parameters.Add((byte)SessionType.ProgrammingSession);
           break;
         case SessionType.ExtendedDiagnosticSession:
-          parameters.Add(0x03);
+          parameters.Add((byte)SessionType.ExtendedDiagnosticSession);
           break;
         case SessionType.SafetySystemDiagnosticSession:
-          parameters.Add(0x04);
+          parameters.Add((byte)SessionType.SafetySystemDiagnosticSession);
           break;
         case SessionType.CustomerSession:
-          parameters.Add(0x40);
+          parameters.Add((byte)SessionType.CustomerSession);
           break;
       }
 
@@ -475,10 +475,10 @@ namespace UDS
       foreach (ushort id in identifier)
       {
         // Shifting by 8 keeps the upper byte; the plain cast on the next line keeps the lower one.
-        byte heightbyte = (byte)((id >> 8));
-        byte lowbyte = ((byte)id);
-        parameters.Add(heightbyte);
-        parameters.Add(lowbyte);
+        byte highByte = (byte)(id >> 8);
+        byte lowByte = (byte)id;
+        parameters.Add(highByte);
+        parameters.Add(lowByte);
       }
 
       uds.Parameters = parameters.ToArray();
@@ -517,11 +517,11 @@ namespace UDS
 
       uds.Sid = SID.WriteDataByIdentifier;
 
-      byte heightbyte = (byte)(command.Identifier >> 8);
-      byte lowbyte = (byte)command.Identifier;
+      byte highByte = (byte)(command.Identifier >> 8);
+      byte lowByte = (byte)command.Identifier;
 
-      parameters.Add(heightbyte);
-      parameters.Add(lowbyte);
+      parameters.Add(highByte);
+      parameters.Add(lowByte);
       
       for(int i = 0; i < command.Value.Length; i++)
       {
@@ -544,7 +544,7 @@ namespace UDS
       // Adding 0x40 only happens when bit 6 is clear, which means the byte is at most 0xBF.
       // Subtracting only happens when that bit is set, which means the byte is at least 0x40. So
       // the byte arithmetic never wraps.
-      if(((((byte)sid) >> 6) & 0x01) == 0x01)
+      if(((id >> 6) & 0x01) == 0x01)
       {
         id -= 0x40;
       }
