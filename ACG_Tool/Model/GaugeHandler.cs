@@ -96,19 +96,16 @@ namespace ACG_Tool.Model
                 myProjectHandler.MyGaugeViewModel.OnlineAvailableSources = new ObservableCollection<GaugeViewModel.GaugeListboxItem>();
                 myGaugeViewModel.IsCanGaugeLoaded = false;
                 myGaugeViewModel.OnlineOfflineButtonIsEnabled = false;
-                string logger = TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId;
-                log.Info(logger);               // **LOG**
+                log.Info(TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId);               // **LOG**
                 ThrowExceptionIfFailed(myUdsServiceHandler.DetermineBaudRate());
                 ThrowExceptionIfFailed(myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true));
-                logger = TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId;
-                log.Info(logger);               // **LOG**
+                log.Info(TranslateXml.GetValue("UDS_StartDiagnosticSessionOnCanId") + myProjectHandler.MyCommHandler.MyIsoTp.CanId);               // **LOG**
                 ThrowExceptionIfFailed(RequestGaugeProductNumber(ref productNumber));
                 myProjectHandler.MyGaugeViewModel.ProductNumber = productNumber;
                 if (productNumber != string.Empty)
                 {
                     foundGaugesList.Add(new GaugeViewModel.GaugeListboxItem(productNumber));
-                    logger = TranslateXml.GetValue("UDS_RequestSensorIdentificationOnCanId") + myCommHandler.MyIsoTp.CanId;
-                    log.Info(logger);               // **LOG**
+                    log.Info(TranslateXml.GetValue("UDS_RequestSensorIdentificationOnCanId") + myCommHandler.MyIsoTp.CanId);               // **LOG**
                     RequestGaugeIdentification();
                     WaitHandler.Instance.SetMainWindowBusy(false,null);
                     ThrowExceptionIfFailed(CheckFirmwareVersion(productNumber, myProjectHandler.MyGaugeViewModel.SoftwareHardwareVersion));
@@ -161,8 +158,8 @@ namespace ACG_Tool.Model
 
             // Requests the hardware and software version of the gauge.
             List<ushort> identifierList = new List<ushort>();
-            identifierList.Add(0xF194);
-            identifierList.Add(0x324);
+            identifierList.Add((ushort)TallatraIdentifier.SoftwareHardwareVersion);
+            identifierList.Add((ushort)TallatraIdentifier.ProductManufacturingDate);
             byte[] message = new byte[0];
             if (myUdsServiceHandler.ReadDataByIdentifier(identifierList, ref message) == UdsServiceHandler.RequestStatus.POSITIVE)
             {
@@ -195,7 +192,7 @@ namespace ACG_Tool.Model
 
             // Request variant ('A2C Number') via identifier F198 from ECU.
             byte[] message = new byte[0];
-            if (myUdsServiceHandler.ReadDataByIdentifier(0xF198, ref message) == UdsServiceHandler.RequestStatus.POSITIVE)
+            if (myUdsServiceHandler.ReadDataByIdentifier((ushort)TallatraIdentifier.ProductNumber, ref message) == UdsServiceHandler.RequestStatus.POSITIVE)
             {
                 try
                 {
@@ -263,11 +260,9 @@ namespace ACG_Tool.Model
             WaitHandler.Instance.SetMainWindowBusy(true,TranslateXml.GetValue("WaitWindow_request_info") + ", " + TranslateXml.GetValue("WaitWindow_please_wait"));
             if (myUdsServiceHandler.StartDiagnosticSession(SessionType.ExtendedDiagnosticSession, true) == UdsServiceHandler.RequestStatus.POSITIVE)
             {
-                string logger = TranslateXml.GetValue("UDS_RequestSensorIdentificationOnCanId") + myCommHandler.MyIsoTp.CanId;
-                log.Info(logger);               // **LOG**
+                log.Info(TranslateXml.GetValue("UDS_RequestSensorIdentificationOnCanId") + myCommHandler.MyIsoTp.CanId);               // **LOG**
                 RequestGaugeIdentification();
-                logger = TranslateXml.GetValue("UDS_RequestSensorValuesOnCanId") + myCommHandler.MyIsoTp.CanId;
-                log.Info(logger);               // **LOG**
+                log.Info(TranslateXml.GetValue("UDS_RequestSensorValuesOnCanId") + myCommHandler.MyIsoTp.CanId);               // **LOG**
                 finalGauge = RequestGaugeValuesFromCan(defaultGauge);
                 if (finalGauge != null)
                 {
@@ -355,7 +350,7 @@ namespace ACG_Tool.Model
                 {
                     UInt16 workshopNumber = 0;
                     Data dataToAdd = new Data();
-                    dataToAdd.Index = 0xF195;
+                    dataToAdd.Index = (ushort)TallatraIdentifier.WorkshopNumber;
 
                     // Convert workshop number to bytes.
                     if (UInt16.TryParse(myGaugeViewModel.WorkshopNumber, out workshopNumber))
@@ -506,8 +501,7 @@ namespace ACG_Tool.Model
                 {
                     case ValueEnum.Bool:
                         {
-                            byte[] mask = new byte[tmpLength];
-                            mask = BitConverter.GetBytes(1 << (int)data.BitOffset);
+                            byte[] mask = BitConverter.GetBytes(1 << (int)data.BitOffset);
                             if (data.Value[0] == 0)             // if boolean Value has to be set off
                             {
                                 for (int i = 0; i < tmpLength; i++)
@@ -594,7 +588,7 @@ namespace ACG_Tool.Model
                 {
                     // set status text of wait window
                     WaitHandler.Instance.SetMainWindowBusyText("Program Block " + (blockId + 1).ToString());
-                    ThrowExceptionIfFailed(ProgramSingleBlock(segments[blockId].StartAddress, (uint)segments[blockId].Length * 16, segments[blockId].Payload));
+                    ThrowExceptionIfFailed(ProgramSingleBlock(segments[blockId].StartAddress, segments[blockId].Length * 16, segments[blockId].Payload));
                 }
 
                 WaitHandler.Instance.SetMainWindowBusyText("Check Programming Dependencies Routine");
@@ -635,7 +629,7 @@ namespace ACG_Tool.Model
 
         private List<int> FilterDongleFromList(List<int> idList)
         {
-            GuiElement guiElement = new GuiElement();
+            GuiElement guiElement;
             List<int> myIdList = idList.Copy();
             // Check if the project contains information that the user has no right to send.
             foreach (int id in idList)
@@ -652,14 +646,14 @@ namespace ACG_Tool.Model
                     // enough to reset all forbidden changes, because
                     // - booleans (if dongle needed): Reset length is 1 byte, Language length is 4 byte (because of bit offset possibility)
 
-                    List<int> myIdList2 = new List<int>();
-                    myIdList2.Add(id);
-                    List<Data> tmpData = myProjectHandler.MyGauge.ExtractGaugeInfo(myIdList2);
-                    Data tmpData2 = tmpData[0];
-                    tmpData2.Value = myProjectHandler.MyConnectedGauge.ExtractGaugeInfo(myIdList2)[0].Value;
-                    tmpData = new List<Data>();
-                    tmpData.Add(tmpData2);
-                    myGaugeViewModel.GuiGauge.SetGaugeInfo(tmpData);
+                    List<int> forbiddenIdList = new List<int>();
+                    forbiddenIdList.Add(id);
+                    List<Data> resetDataList = myProjectHandler.MyGauge.ExtractGaugeInfo(forbiddenIdList);
+                    Data resetData = resetDataList[0];
+                    resetData.Value = myProjectHandler.MyConnectedGauge.ExtractGaugeInfo(forbiddenIdList)[0].Value;
+                    resetDataList = new List<Data>();
+                    resetDataList.Add(resetData);
+                    myGaugeViewModel.GuiGauge.SetGaugeInfo(resetDataList);
                     myGaugeViewModel.WriteProjectDataToGui();
                     myProjectHandler.MyMainWindow.RefreshDataBinding();
                     log.Warn(TranslateXml.GetValue("DONGLE_DongleNeededToWrite") + guiElement.GetName());
@@ -683,9 +677,8 @@ namespace ACG_Tool.Model
         private Gauge RequestGaugeValuesFromCan(Gauge defaultGauge)
         {
             Gauge resultGauge = defaultGauge.Copy();
-            idList = new List<int>();
 
-            UdsServiceHandler.RequestStatus reStatus = UdsServiceHandler.RequestStatus.ERROR;
+            UdsServiceHandler.RequestStatus readStatus = UdsServiceHandler.RequestStatus.ERROR;
             Status status = Status.FAILED;
             byte[] messageReceived = new byte[0];
 
@@ -697,8 +690,7 @@ namespace ACG_Tool.Model
                 return null;
             }
 
-            List<Data> changedGaugeData = new List<Data>();
-            changedGaugeData = defaultGauge.ExtractGaugeInfo(idList);
+            List<Data> changedGaugeData = defaultGauge.ExtractGaugeInfo(idList);
             if (changedGaugeData is null)
             {
                 return null;
@@ -711,8 +703,8 @@ namespace ACG_Tool.Model
             foreach (Data changedValueItem in changedGaugeData)
             {
              
-                reStatus = myUdsServiceHandler.ReadDataByIdentifier(changedValueItem.Index, ref messageReceived);
-                if ((reStatus != UdsServiceHandler.RequestStatus.POSITIVE) || (messageReceived is null))
+                readStatus = myUdsServiceHandler.ReadDataByIdentifier(changedValueItem.Index, ref messageReceived);
+                if ((readStatus != UdsServiceHandler.RequestStatus.POSITIVE) || (messageReceived is null))
                 {
                     break;
                 }
@@ -723,7 +715,7 @@ namespace ACG_Tool.Model
                 }
             }
 
-            if (reStatus == UdsServiceHandler.RequestStatus.POSITIVE)
+            if (readStatus == UdsServiceHandler.RequestStatus.POSITIVE)
             {
                 /* Successfully requested gauge data. */
                 try
@@ -755,25 +747,24 @@ namespace ACG_Tool.Model
             Status status = Status.SUCCESS;
             List<Data> dataList = new List<Data>();
             uint messagePosition = 0, idCounter = 0, bitOffset = 0, byteOffset = 0, newDataLengthWithoutOffset = 0;
-            int actualIdIs;
+            int receivedIndex;
             byte[] actualId = new byte[2],
                    tmp;
-            int? actualItemIs;
+            int actualItemId;
             uint dataLengthToAddToMsgPosition = 0;
-            GuiElement actualGuiElement = new GuiElement();
+            GuiElement actualGuiElement;
             bool extractAdditionalDataInfo = true;
             bool decodePath = false;
             bool needsOffset = false;
             while ((messagePosition < parameters.Length) && (extractAdditionalDataInfo != false))
             {
-                actualGuiElement = new GuiElement();
                 Data tmpData = new Data();
 
                 try
                 {
                     Array.Copy(parameters, messagePosition, actualId, 0, 2);
                     Array.Reverse(actualId);
-                    actualIdIs = BitConverter.ToUInt16(actualId, 0);
+                    receivedIndex = BitConverter.ToUInt16(actualId, 0);
                 }
                 catch
                 {
@@ -781,14 +772,14 @@ namespace ACG_Tool.Model
                     log.Fatal(TranslateXml.GetValue("UDS_IncorrectSensorValues"));    // ** LOG **
                     break;
                 }
-                actualItemIs = idList.ElementAt((int)idCounter++);
-                actualGuiElement = gauge.GetGuiElementFromId((int)actualItemIs);
+                actualItemId = idList.ElementAt((int)idCounter++);
+                actualGuiElement = gauge.GetGuiElementFromId(actualItemId);
                 if (actualGuiElement is null)
                 {
                     status = Status.FAILED;
                     break;
                 }
-                if (actualGuiElement.GetIndex() != actualIdIs)
+                if (actualGuiElement.GetIndex() != receivedIndex)
                 {
                     status = Status.FAILED;
                     break;
@@ -873,14 +864,13 @@ namespace ACG_Tool.Model
                     if (actualGuiElement.GetValueType() == ValueEnum.Bool) // Decode boolean received via bit offset
                     {
                         tmpData.Value = new byte[1];        // boolean is to be stored as byte.
-                        byte tmp2 = 0;
-                        byte[] mask = new byte[newDataLengthWithoutOffset];
-                        mask = BitConverter.GetBytes(1 << (int)bitOffset);
+                        byte maskedBits = 0;
+                        byte[] mask = BitConverter.GetBytes(1 << (int)bitOffset);
                         for (int i = 0; i < newDataLengthWithoutOffset; i++)
                         {
-                            tmp2 = (byte)(tmp2 + (tmp[i] & mask[i]));
+                            maskedBits = (byte)(maskedBits + (tmp[i] & mask[i]));
                         }
-                        if (tmp2 == 0)
+                        if (maskedBits == 0)
                         {
                             // set dataValue false
                             tmpData.Value[0] = 0;
@@ -905,11 +895,9 @@ namespace ACG_Tool.Model
                 }
                 if ((actualGuiElement.SingleItem != null) && (actualGuiElement.SingleItem.ItemValue.LittleEndian))
                 {
-                    byte[] b = tmpData.Value;
-                    Array.Reverse(b);
-                    tmpData.Value = b;
+                    Array.Reverse(tmpData.Value);
                 }
-                tmpData.Id = (int)actualItemIs;
+                tmpData.Id = actualItemId;
                 dataList.Add(tmpData);
 
                 messagePosition = messagePosition + 2 + dataLengthToAddToMsgPosition;
@@ -931,10 +919,10 @@ namespace ACG_Tool.Model
                    bytes;
                 Array.Copy(message, messagePosition, actualDataId, 0, 2);
                 Array.Reverse(actualDataId);
-                ushort number = BitConverter.ToUInt16(actualDataId, 0);
-                switch (number)
+                ushort identifier = BitConverter.ToUInt16(actualDataId, 0);
+                switch (identifier)
                 {
-                    case(ushort)0xF194:
+                    case (ushort)TallatraIdentifier.SoftwareHardwareVersion:
                         dataLength = 6;
                         byte[] softwareVersion = new byte[3],
                                hardwareVersion = new byte[3];
@@ -943,14 +931,14 @@ namespace ACG_Tool.Model
                         myProjectHandler.MyGaugeViewModel.SoftwareHardwareVersion = BitConverter.ToString(softwareVersion).Replace("-", ".");
                         myProjectHandler.MyGaugeViewModel.HardwareVersion = BitConverter.ToString(hardwareVersion).Replace("-", ".");
                         break;
-                    case 0x324:
+                    case (ushort)TallatraIdentifier.ProductManufacturingDate:
                         dataLength = 4;
                         bytes = new byte[dataLength];
                         Array.Copy(message, messagePosition + 2, bytes, 0, dataLength);
                         string date = String.Format("{0:x2}", bytes[0]) + "." + String.Format("{0:x2}", bytes[1]) + "." + String.Format("{0:x2}", bytes[2]) + String.Format("{0:x2}", bytes[3]);
                         myProjectHandler.MyGaugeViewModel.ManufacturingDate = date;
                         break;
-                    case 0xF197:
+                    case (ushort)TallatraIdentifier.BarCode:
                         dataLength = 18;
                         bytes = new byte[dataLength];
                         Array.Copy(message, messagePosition + 2, bytes, 0, dataLength);
@@ -967,9 +955,9 @@ namespace ACG_Tool.Model
         
         private Status ProgramSingleBlock(UInt32 startAddress, UInt32 length, List<byte> payload)
         {
-            int transfered = 0;
+            int transferred = 0;
             int blockSeqCounter = 1;
-            int tobetransfered = 0;
+            int toBeTransferred = 0;
             int actualSize = 0;
             bool isSuccessfull = true;
 
@@ -978,23 +966,23 @@ namespace ACG_Tool.Model
                 isSuccessfull = false;
             }
 
-            while ((transfered != payload.Count) && isSuccessfull)
+            while ((transferred != payload.Count) && isSuccessfull)
             {
-                WaitHandler.Instance.ConcatMainWindowBusyText(" (" + transfered.ToString() + "/" + payload.Count.ToString() + ")");
-                tobetransfered = payload.Count - transfered;
-                if (tobetransfered <= 240)
+                WaitHandler.Instance.ConcatMainWindowBusyText(" (" + transferred.ToString() + "/" + payload.Count.ToString() + ")");
+                toBeTransferred = payload.Count - transferred;
+                if (toBeTransferred <= 240)
                 {
-                    actualSize = tobetransfered;
+                    actualSize = toBeTransferred;
                 }
                 else
                 {
                     actualSize = 240;
                 }
-                if (myUdsServiceHandler.TransferData((byte)blockSeqCounter, payload.GetRange(transfered, actualSize).ToArray()) != UdsServiceHandler.RequestStatus.POSITIVE)
+                if (myUdsServiceHandler.TransferData((byte)blockSeqCounter, payload.GetRange(transferred, actualSize).ToArray()) != UdsServiceHandler.RequestStatus.POSITIVE)
                 {
                     isSuccessfull = false;
                 }
-                transfered = transfered + actualSize;
+                transferred = transferred + actualSize;
                 blockSeqCounter++;
             }
             if (isSuccessfull)
@@ -1091,7 +1079,7 @@ namespace ACG_Tool.Model
                 if (newFirmwareInfo.ContainsWriteBlocks(productNumber))
                 {
                     log.Info("EEPROM Blocks are to be written");
-                    List<byte[]> eepromBlocks = (newFirmwareInfo.GetWriteBlocksFromXml(productNumber));
+                    List<byte[]> eepromBlocks = newFirmwareInfo.GetWriteBlocksFromXml(productNumber);
                     WriteEepromBlocks(eepromBlocks);
                 }
 
