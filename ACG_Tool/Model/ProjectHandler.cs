@@ -312,10 +312,8 @@ namespace ACG_Tool.Model
             GaugeViewModel.Status viewmodelStatus = GaugeViewModel.Status.SUCCESS;
 
             // Get gauge from xml file
-            Gauge xmlGauge = new Gauge();
-            // The Gauge created on the line above is overwritten at once. GetGaugeFromXml returns
-            // null on any failure and has already shown its own message.
-            xmlGauge = XmlHandler.GetGaugeFromXml(xmlFile);
+            // GetGaugeFromXml returns null on any failure and has already shown its own message.
+            Gauge xmlGauge = XmlHandler.GetGaugeFromXml(xmlFile);
             // The PPVM reference and logo settings are reset before the null check, so even a
             // failed load clears them.
             this.MyGaugeHandler.PPVM = null;
@@ -549,7 +547,7 @@ namespace ACG_Tool.Model
             uint canId = 0x18DA17F8;
             try
             {
-                canId = Convert.ToUInt32(System.IO.File.ReadAllText(@filepath, System.Text.Encoding.UTF8).Trim(), 16);
+                canId = Convert.ToUInt32(System.IO.File.ReadAllText(filepath, System.Text.Encoding.UTF8).Trim(), 16);
             }
             catch (Exception e)
             {

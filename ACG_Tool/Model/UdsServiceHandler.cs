@@ -144,7 +144,7 @@ namespace ACG_Tool.Model
             byte[] routineIdentifier = new byte[2] { 0xFF, 0x00 };
             byte addressLength = (byte)((length.Length << 4) + startAddress.Length);
             List<byte> parameters = new List<byte>();
-            parameters.Add(0x01);
+            parameters.Add((byte)UDS.UDS.RoutineControlType.StartRoutine);
             parameters.AddRange(routineIdentifier);
             parameters.Add(addressLength);
             parameters.AddRange(startAddress);
@@ -179,7 +179,7 @@ namespace ACG_Tool.Model
             message.Sid = UDS.UDS.SID.RoutineControl;
             byte[] routineIdentifier = new byte[2] { 0xFF, 0x01 };
             List<byte> parameters = new List<byte>();
-            parameters.Add(0x01);
+            parameters.Add((byte)UDS.UDS.RoutineControlType.StartRoutine);
             parameters.AddRange(routineIdentifier);
             message.Parameters = parameters.ToArray();
             status = myCommHandler.SendUdsRequest(message, ref answer);
@@ -210,7 +210,7 @@ namespace ACG_Tool.Model
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
             message.Sid = UDS.UDS.SID.RequestDownload;
             List<byte> parameters = new List<byte>();
-            parameters.Add(0x00);
+            parameters.Add((byte)UDS.UDS.DataFormatIdentifier.Standard);
             parameters.Add((byte)((length.Length << 4) +startAddress.Length));
             parameters.AddRange(startAddress);
             parameters.AddRange(length);
@@ -360,7 +360,7 @@ namespace ACG_Tool.Model
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
             message.Sid = UDS.UDS.SID.LinkControl;
-            message.Parameters = new byte[2] { 0x01, (byte) mode };
+            message.Parameters = new byte[2] { (byte)UDS.UDS.LinkControlType.VerifyModeTransitionWithFixedParameter, (byte) mode };
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
             {
@@ -388,7 +388,7 @@ namespace ACG_Tool.Model
             UDS.UDS.UdsMessage answer = new UDS.UDS.UdsMessage();
             UDS.UDS.UdsMessage message = new UDS.UDS.UdsMessage();
             message.Sid = UDS.UDS.SID.LinkControl;
-            message.Parameters = new byte[1] { 0x03 };
+            message.Parameters = new byte[1] { (byte)UDS.UDS.LinkControlType.TransitionMode };
             status = myCommHandler.SendUdsRequest(message, ref answer);
             switch (status)
             {
@@ -433,7 +433,7 @@ namespace ACG_Tool.Model
             UDS.UDS.UdsMessage answer = null;
             UDS.UDS.UdsMessage request = new UDS.UDS.UdsMessage();
             request.Sid = UDS.UDS.SID.ECUReset;
-            request.Parameters = new byte[1] { 0x01 };
+            request.Parameters = new byte[1] { (byte)UDS.UDS.ResetVariant.HardReset };
             if(CommHandler.AnswerStatus.POSITIVE==myCommHandler.SendUdsRequest(request, ref answer))
             { 
                 r = RequestStatus.POSITIVE;
@@ -496,7 +496,7 @@ namespace ACG_Tool.Model
 
             List<byte> parameters = new List<byte>();
             
-            parameters.Add(0x01);
+            parameters.Add((byte)UDS.UDS.RoutineControlType.StartRoutine);
             parameters.Add(0xF2);
             parameters.Add(0x01);
             parameters.Add(lid);

@@ -153,7 +153,7 @@ namespace ACG_Tool.Model
             {
                 Directory.CreateDirectory(folderPath);
             }            
-            Gauge retun = null;
+            Gauge result = null;
             // Only the file name is kept, so the archive can be copied into the scratch folder
             // under that name. For example, C:\cfg\Truck.acg becomes tmp\Truck.acg.
             string file = Path.GetFileName(gaugePath);
@@ -187,11 +187,11 @@ namespace ACG_Tool.Model
                 {
                     using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(fStream))
                     {
-                        System.Xml.Serialization.XmlSerializer settings = new System.Xml.Serialization.XmlSerializer(typeof(Gauge));
+                        System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Gauge));
                         // The "as" cast gives null instead of throwing if the result is not a
                         // Gauge. Malformed XML makes XmlSerializer throw
                         // InvalidOperationException, which the catch reports as wrong format.
-                        retun = settings.Deserialize(reader) as Gauge;
+                        result = serializer.Deserialize(reader) as Gauge;
                     }
                 }
 
@@ -220,10 +220,10 @@ namespace ACG_Tool.Model
 
                 // Callers treat null as failure; LoadGaugeConfiguration returns FAILED when it
                 // gets null.
-                retun = null;
+                result = null;
             }
 
-            return retun;
+            return result;
         }
 
         /// <summary>
